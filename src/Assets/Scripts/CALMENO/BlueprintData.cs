@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CALMENO
+{
+    public class BlueprintData
+    {
+        public string strID;
+        public string strName;
+        public string strDesc;
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DataQuest : ScriptableObject
+{
+    public List<Sheet> sheets = new List<Sheet>();
+
+    [System.Serializable]
+    public class Sheet
+    {
+        public string name = string.Empty;
+        public List<Param> list = new List<Param>();
+    }
+    [System.Serializable]
+    public class Param
+    {
+        public string Type;
+        public string Category;
+        public string Max;
+        public string Reward;
+
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace CALMENO
+{
+    public class EventCmdData
+    {
+        public EventCmd eCmdKey;
+        public string strMsg;
+    }
+}

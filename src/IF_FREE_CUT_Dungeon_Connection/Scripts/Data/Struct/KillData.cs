@@ -1,0 +1,11 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+
+namespace CALMENO
+{
+    public class KillData
+    {
+        public short sID;
+        public int nLv;
+        public RoomKey eRoomType;
+    }
+}
