@@ -1,7 +1,6 @@
 using CALMENO;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;

@@ -1,7 +1,6 @@
 using CALMENO;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using UnityEngine.Purchasing;
 
 public class ScrollItemRebirthStore : MonoBehaviour

@@ -5,11 +5,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GUIAnimator;
-using Stores;
 #endregion
 
-public class pageDefence : UIMgr
+public partial class pageDefence : UIMgr
 {
     #region SpecialModi
     //----------------------------------------
@@ -23,7 +21,7 @@ public class pageDefence : UIMgr
         public MonsterDataAddBattleStat(CALMENO.PlayerMonsterData _data)
         {
             data = _data;
-            battleStat = GC.GetBaseStat(data);
+            battleStat = GC.GetBaseStat(data, false);
         }
 
         public override bool Equals(object obj)

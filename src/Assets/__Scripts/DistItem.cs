@@ -1,5 +1,5 @@
 using UnityEngine;
-using CC = ControlConstant;
+using CC = CALMENO;
 using UnityEngine.UI;
 
 public class EventDistItem : MonoBehaviour { 

@@ -2,15 +2,11 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI; // UI
-using GoogleMobileAds;
-using GoogleMobileAds.Api;
-using CC = ControlConstant;
+using CC = CALMENO;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif
 using System.Linq;
-using UnityEngine.Events;
-using Lean;
 
 public class PopupDic : UIPage 
 {

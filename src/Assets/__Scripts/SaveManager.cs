@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
-using CC = ControlConstant;
+using CC = CALMENO;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class SaveManager : MonoBehaviour {

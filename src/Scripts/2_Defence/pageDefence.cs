@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
-using UnityEngine.Serialization;
 
 #if UNITY_IOS
 using UnityEngine.Purchasing;

@@ -261,6 +261,53 @@ public partial class pageDefence : UIMgr
         RefreshTopBar();
     }
 
+    /// <summary>
+    /// 미배치 몬스터 목록 정렬 (isInit이 아니면 다음 정렬 기준으로)
+    /// </summary>
+    public void RefreshBatchMonsterListSort(bool isInit)
+    {
+        if (!isInit)
+            monsterBatchSort = monsterBatchSort == MonsterSort.eGrade ? MonsterSort.eHP : monsterBatchSort + 1;
+
+        string[] arrSortText = { "UI0149", "UI0150", "UI0151", "UI0173", "UI0174", "UI0175" };
+        btTextMonsterBatchSort.text = BData.GetStrings(arrSortText[(int)monsterBatchSort - 1]);
+
+        listUnLocationMonsters.Clear();
+        listUnLocationMonstersAddBattleStat.Clear();
+        List<PlayerMonsterData> monsterList = new List<PlayerMonsterData>(GC.current.dictMonster.Values);
+        for (int i = 0; i < monsterList.Count; i++)
+        {
+            if (monsterList[i].uBattleArea != 0)
+                continue;
+
+            listUnLocationMonsters.Add(monsterList[i]);
+            listUnLocationMonstersAddBattleStat.Add(new MonsterDataAddBattleStat(monsterList[i]));
+        }
+        listUnLocationMonstersAddBattleStat.Sort((x, y) => x.CompareTo(y, monsterBatchSort));
+        listUnLocationMonstersAddBattleStat.Reverse();
+
+        for (int i = 0; i < listBatchMonItem.Count; i++)
+            listBatchMonItem[i].gameObject.SetActive(false);
+
+        for (int i = 0; i < listUnLocationMonstersAddBattleStat.Count; i++)
+        {
+            ScrollItemPlayerMonster item = GetBatchMon();
+            item.InitItem(listUnLocationMonstersAddBattleStat[i].data, i);
+            item.isClick = i == nSelectBatchMonsterPos;
+        }
+    }
+
+    public void SaveMonsterBatch(bool bConfirm)
+    {
+        if (!bConfirm && listUnLocationMonstersAddBattleStat.Count > 0)
+        {
+            SetYesOrNo("MonsterBatch", BData.GetStrings("UI0040"), false);
+            return;
+        }
+
+        NextScene(true);
+    }
+
     private void SetDungeon()
     {
         txtGoddess.text = string.Empty;
@@ -773,6 +820,14 @@ public partial class pageDefence : UIMgr
             return null;
     }
 
+    /// <summary>
+    /// 맵 기준 위치(vMapPos)에서 vLocalPos 만큼 떨어진 월드 위치
+    /// </summary>
+    public Vector3 MapLocalPosToWorldPos(Vector3 vMapPos, Vector3 vLocalPos)
+    {
+        return vMapPos + vLocalPos;
+    }
+
     private void CreateHero(short _sHeroID)
     {
         short sTempHeroID = _sHeroID;
@@ -797,6 +852,34 @@ public partial class pageDefence : UIMgr
         AddGoddessToHero(scHero);
 
         nCreateHeroListIdx++;
+    }
+
+    public bool CheckGoddess(GoddessType eType)
+    {
+        return listGoddess.Contains(eType);
+    }
+
+    public float GetGoddessValue01(GoddessType eType)
+    {
+        if (CheckGoddess(eType))
+            return dictGoddess[eType].fValue01;
+
+        return 0;
+    }
+
+    public int GetGoddessValue01ToInt(GoddessType eType)
+    {
+        return Mathf.RoundToInt(GetGoddessValue01(eType));
+    }
+
+    private void AddGoddessToHero(Hero hero)
+    {
+        // 거인의 여신 : 영웅 체력, 공격력 증가
+        if (CheckGoddess(GoddessType.eGoddessGiant))
+        {
+            hero.AddBuff(BuffKey.eHP, Mathf.RoundToInt(hero.fFixMaxHP * GetGoddessValue01(GoddessType.eGoddessGiant)));
+            hero.AddBuff(BuffKey.eAttack, Mathf.RoundToInt(hero.fFixAtk * dictGoddess[GoddessType.eGoddessGiant].fValue02));
+        }
     }
 
     private short GetRandomHeroByLevel(int nLv)
@@ -838,7 +921,7 @@ public partial class pageDefence : UIMgr
                 break;
         }
 
-        List<Unit> targets = GetTarget(unit.nowArea.uAreaUID, unit.isHero, data.eTarget, 1, unit: unit, isIgnoreDistance: true);
+        List<Unit> targets = GetTarget(unit.nowArea.uAreaUID, unit.isHero, data.eTarget, 1, unit: unit);
 
         for (int i = 0; i < targets.Count; i++)
         {

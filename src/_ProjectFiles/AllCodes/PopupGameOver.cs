@@ -734,7 +734,7 @@ public class PopupGameOver : UIPage {
 			if (i > listOpenMonItem.Count - 1) {
 				break;
 			}
-			listOpenMonItem[i].InitItem(GC.GetPlayerMonster(listSelectUID[i]));
+			listOpenMonItem[i].InitItem(GC.GetPlayerMonster(listSelectUID[i]), 0);
 		}
 	}
 

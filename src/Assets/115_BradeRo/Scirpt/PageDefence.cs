@@ -240,6 +240,15 @@ public partial class pageDefence : UIMgr {
     UIMgr.SetYesOrNo("SkipRewardSelect", BData.GetStrings("UI0176"), false);
   }
 
+  public void RealSkipBuild() {
+    GC.listDungeonSetData.RemoveAt(0);
+    if (GC.listDungeonSetData.Count > 0) {
+      SettingUI(UIActionType.eDungeonSet, false);
+    } else {
+      NextScene(true);
+    }
+  }
+
   public void BuyStoreItem() {
     ScrollItemActionStore scrollItemActionStore = (ScrollItemActionStore)objSeleItem;
     int nPrice = scrollItemActionStore.nPrice;
@@ -498,6 +507,21 @@ public partial class pageDefence : UIMgr {
         objSeleItem = (ScrollItemActionStore)objItem;
         break;
       }
+    }
+  }
+
+  public void SettingLeftCard(ItemType eType, object objItem) {
+    switch (eType) {
+    case ItemType.eRoom:
+      itemLeftCard.InitRoomCard(CardCmd.eRoomDetail, (PlayerAreaData)objItem);
+      break;
+    case ItemType.eUnit:
+    case ItemType.ePlayerMonster:
+      itemLeftCard.InitUnitCard(CardCmd.ePlayerMonsterDetail, (PlayerMonsterData)objItem);
+      break;
+    case ItemType.eRelic:
+      itemLeftCard.InitRelicCard(CardCmd.eRelicDetail, (RelicKey)objItem);
+      break;
     }
   }
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-using ItemDataCC;
 using CodeStage.AntiCheat.ObscuredTypes;
-using BattleCC;
 using CALMENO;
 
 
@@ -384,6 +382,20 @@ public partial class pageDefence : UIMgr
         }
     }
 
+    public Unit GetMonsterPrefab()
+    {
+        for (int i = 0; i < listMonsterPool.Count; i++)
+        {
+            if (!listMonsterPool[i].gameObject.activeSelf)
+                return listMonsterPool[i];
+        }
+        GameObject obj = Instantiate(listMonsterPool[0].gameObject) as GameObject;
+        obj.transform.SetParent(listMonsterPool[0].transform.parent, false);
+        Unit unit = obj.GetComponent<Unit>();
+        listMonsterPool.Add(unit);
+        return unit;
+    }
+
     #region FloatTextPool
     float fBattleSpeed
 	{
@@ -433,6 +445,62 @@ public partial class pageDefence : UIMgr
     public Vector2 vDgEnterPosi = Vector2.zero;
 
     public Dictionary<BuffKey, int> dictDungeonVisitBuff = new Dictionary<BuffKey, int>();
+
+    /// <summary>
+    /// 대기 중인 방(GC.listDungeonSetData[0])을 놓을 영역 선택 : 빈 영역은 건설, 같은 방은 강화, 다른 방은 교체
+    /// </summary>
+    public void SetBuildArea(long uID)
+    {
+        uBuildAreaUID = uID;
+        PlayerAreaData dataArea = GC.GetPlayerAreaData(uID);
+        PlayerAreaData dataNew = GC.listDungeonSetData[0];
+        dataDungeonSet = dataDungeonUpg = dataDungeonChn = null;
+        itemDungeonSet.gameObject.SetActive(false);
+        itemDungeonUpg.gameObject.SetActive(false);
+        itemDungeonChn.gameObject.SetActive(false);
+
+        List<Area> listArea = new List<Area>(dictArea.Values);
+        for (int i = 0; i < listArea.Count; i++)
+            listArea[i].goBuildChk.SetActive(false);
+
+        if (dataArea.eRoomID.Equals(RoomKey.eNone))
+        {
+            dataDungeonSet = dataNew;
+            itemDungeonSet.InitRoomCard(CardCmd.eRoomDetail, dataDungeonSet);
+        }
+        else if (dataArea.eRoomID.Equals(dataNew.eRoomID))
+        {
+            // 새 방의 EXP 합쳐서 레벨업 + 업그레이드
+            dataDungeonUpg = dataArea.copy;
+            dataDungeonUpg.nExp += GC.GetAccuRoomExp(dataNew);
+            GC.AutoLevelUpRoom(dataDungeonUpg);
+            GC.UpgradePlayerAreaRoom(dataDungeonUpg);
+            itemDungeonUpg.InitRoomCard(CardCmd.eRoomDetail, dataDungeonUpg);
+        }
+        else
+        {
+            // 이전 방의 EXP 합쳐서 레벨업
+            dataDungeonChn = dataNew.copy;
+            dataDungeonChn.nExp += GC.GetAccuRoomExp(dataArea);
+            GC.AutoLevelUpRoom(dataDungeonChn);
+            itemDungeonChn.InitRoomCard(CardCmd.eRoomDetail, dataDungeonChn);
+        }
+
+        btnDungeonSet.gameObject.SetActive(dataDungeonSet != null);
+        btnDungeonUpg.gameObject.SetActive(dataDungeonUpg != null);
+        btnDungeonChn.gameObject.SetActive(dataDungeonChn != null);
+    }
+
+    /// <summary>
+    /// 건설/강화/교체 버튼
+    /// </summary>
+    public void OnClickBuildArea()
+    {
+        GC.CreateNewPlayerRoom(uBuildAreaUID, dataDungeonSet != null ? dataDungeonSet : (dataDungeonUpg != null ? dataDungeonUpg : dataDungeonChn));
+        RefreshDungeon();
+        RealSkipBuild();    // 놓은 방을 목록에서 빼고 다음 방 또는 다음 단계로
+        StartCoroutine(ViewBatchRoomMonster(true));
+    }
 
     #endregion
 
@@ -677,6 +745,12 @@ public partial class pageDefence : UIMgr
         vGoldTextPos = textGoldText.transform.GetComponent<RectTransform>().anchoredPosition;
 
         SetOptionValue();
+    }
+
+    public void SetOptionValue()
+    {
+        aBgmAudio.volume = GC.option.fBgmVolume;
+        aEffectAudio.volume = GC.option.fEffectVolume;
     }
 	#endregion
 

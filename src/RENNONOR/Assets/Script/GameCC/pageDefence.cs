@@ -1,4 +1,3 @@
-using Spine.Unity;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -555,6 +554,11 @@ public partial class pageDefence : UIMgr
         SetNight();
     }
 
+    public void GameOver()  //마왕 사망
+    {
+        AddPage("PopupGameOver");
+    }
+
     public void OnUnitDead(Unit unit)   //유닛 죽었을 때 
     {
         long uID = -1;
@@ -642,6 +646,11 @@ public partial class pageDefence : UIMgr
     public void OnUnitBattleLeave(Unit _unit,long _areaIdx)
     {
         dictRoom[_areaIdx].OnUnitBattleLeave(_unit);
+    }
+
+    public void OnMWRoomEnter(Unit unit)   //용사가 마왕방에 진입
+    {
+        MWUnit.RefreshStat();   // 마왕방 용사 수로 방어력 갱신 (유물)
     }
 
     IEnumerator UnitRereatMotion(Unit _unit)
@@ -858,6 +867,8 @@ public partial class pageDefence : UIMgr
 
     public Area GetArea(long uID) { return dictArea[uID]; }
 
+    public Room GetRoom(long uID) { return dictRoom[uID]; }
+
     public void ChageAttach()
     {
         fBattleSpeed += 1;
@@ -877,6 +888,16 @@ public partial class pageDefence : UIMgr
 
         PlaySoundOneShot("DropScroll02");
         AddPage("PopupOption");
+    }
+
+    public void OnClickMonsterListMenu()   //상단 몬스터 목록 열기/닫기
+    {
+        if (bTopPlayerMonMenu) { RollbackUI(); return; }
+
+        BackupUI();
+        bTopPlayerMonMenu = true;
+        SettingUI(CALMENO.UIActionType.eTopbarViewCard);
+        InitMonsterList();
     }
 
     #region Button Event
@@ -977,6 +998,32 @@ public partial class pageDefence : UIMgr
         txtMenuTitle.text = BData.GetStrings(strText);
 
         crMenuTitle = StartCoroutine(ShowMenuTitle());
+    }
+
+    IEnumerator ShowMenuTitle()
+    {
+        float fTime = 0;
+        Color c = txtMenuTitle.color;
+
+        while (fTime < 1)
+        {
+            fTime = Mathf.Min(1, fTime + Time.unscaledDeltaTime * 2);
+            c.a = Easing.Exponential.Out(fTime);
+            txtMenuTitle.color = c;
+            yield return null;
+        }
+    }
+
+    public void SetTopDesc(bool bEnable, string strText = "")
+    {
+        goTopDesc.SetActive(bEnable);
+        txtTopDesc.text = strText;
+    }
+
+    public void SetMiddleDesc(bool bEnable, string strText)
+    {
+        goMiddleDesc.SetActive(bEnable);
+        txtMiddleDesc.text = strText;
     }
     #endregion
 }

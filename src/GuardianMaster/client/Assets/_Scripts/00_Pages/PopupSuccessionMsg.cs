@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using CALMENO;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
-using DarkTonic.MasterAudio;
 
 public class PopupSuccessionMsg : UIPage {
 

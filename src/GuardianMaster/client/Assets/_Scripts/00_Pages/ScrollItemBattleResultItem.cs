@@ -1,6 +1,4 @@
 using CALMENO;
-using DG.Tweening;
-using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.UI;
 

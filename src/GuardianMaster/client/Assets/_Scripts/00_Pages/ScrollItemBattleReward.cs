@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CALMENO;
 using UnityEngine;
 using UnityEngine.UI;
-using DarkTonic.MasterAudio;
 
 public class ScrollItemBattleReward : MonoBehaviour
 {

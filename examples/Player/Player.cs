@@ -1,0 +1,190 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// 유니티 플레이어의 몫: 씬과 프리팹을 등록해 첫 씬을 띄우고, 한 줄 명령으로 입력을 넣는다.
+// Boot와 Do는 그동안 찍힌 것(명령의 답과 Debug.Log)을 돌려줌
+public static class Player
+{
+	// quit, 또는 게임이 Application.Quit을 불렀음
+	public static bool bEnd { get; private set; }
+
+	public static string Boot()
+	{
+		return Capture(() =>
+		{
+			Engine.Reset();
+			Prefabs.Forget();
+			bEnd = false;
+			Scenes.Register();
+			SceneManager.LoadScene(Scenes.strFirst);
+			// 로고가 지나 첫 화면이 터치를 받을 때까지
+			Engine.Run(3.5f);
+			PrintScreen();
+		});
+	}
+
+	public static string Do(string strCommand)
+	{
+		return Capture(() =>
+		{
+			string[] aryWord = strCommand.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			switch (aryWord[0])
+			{
+				case "touch":
+					Input.SetMouseButtonDown(0);
+					Engine.Frame();
+					Input.SetMouseButtonUp(0);
+					Engine.Frame();
+					break;
+				case "key":
+					KeyCode eKey;
+					if (!Enum.TryParse(aryWord[1], out eKey))
+					{
+						Console.WriteLine("no KeyCode " + aryWord[1]);
+						break;
+					}
+					Input.SetKeyDown(eKey);
+					Engine.Frame();
+					break;
+				case "tap":
+					Tap(aryWord[1], aryWord[2], aryWord.Length > 3 ? string.Join(" ", aryWord, 3, aryWord.Length - 3) : null);
+					break;
+				case "wait":
+					Engine.Run(float.Parse(aryWord[1], CultureInfo.InvariantCulture));
+					break;
+				case "screen":
+					PrintScreen();
+					break;
+				case "quit":
+					bEnd = true;
+					break;
+				default:
+					Console.WriteLine("no command " + aryWord[0]);
+					break;
+			}
+			bEnd |= Engine.bQuit;
+		});
+	}
+
+	static string Capture(Action action)
+	{
+		TextWriter twOut = Console.Out;
+		StringWriter sw = new StringWriter();
+		Console.SetOut(sw);
+		try
+		{
+			action();
+		}
+		catch (Exception e)
+		{
+			Console.WriteLine("error: " + e.Message);
+		}
+		finally
+		{
+			Console.SetOut(twOut);
+		}
+		return sw.ToString();
+	}
+
+	// 인스펙터에 이어 둔 버튼처럼: Type#n 번째 활성 컴포넌트의 Method를 인자 하나(int, float, bool, string)로 부름
+	static void Tap(string strTarget, string strMethod, string strArg)
+	{
+		string[] aryTarget = strTarget.Split('#');
+		int nIndex = aryTarget.Length > 1 ? int.Parse(aryTarget[1]) : 0;
+		Component comp = null;
+		foreach (GameObject go in Engine.Roots())
+		{
+			foreach (Component c in go.transform.GetComponentsInChildren<Component>(false))
+			{
+				for (Type t = c.GetType(); t != null && comp == null; t = t.BaseType)
+				{
+					if (t.Name == aryTarget[0] && nIndex-- == 0)
+						comp = c;
+				}
+			}
+		}
+		if (comp == null)
+		{
+			Console.WriteLine("no active " + strTarget);
+			return;
+		}
+
+		for (Type t = comp.GetType(); t != null; t = t.BaseType)
+		{
+			foreach (MethodInfo mi in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				object[] aryArg = mi.Name == strMethod ? Args(mi, strArg) : null;
+				if (aryArg == null)
+					continue;
+				try
+				{
+					mi.Invoke(comp, aryArg);
+				}
+				catch (TargetInvocationException e)
+				{
+					Exception inner = e.InnerException;
+					Console.WriteLine("Exception: " + inner.GetType().FullName + ": " + inner.Message + "\n" + inner.StackTrace);
+				}
+				return;
+			}
+		}
+		Console.WriteLine("no " + strMethod + (strArg == null ? "()" : "(" + strArg + ")") + " on " + strTarget);
+	}
+
+	// 첫 매개변수에 인자, 나머지는 기본값. 맞지 않으면 null
+	static object[] Args(MethodInfo mi, string strArg)
+	{
+		ParameterInfo[] aryParam = mi.GetParameters();
+		if (strArg != null && aryParam.Length == 0)
+			return null;
+		object[] aryArg = new object[aryParam.Length];
+		for (int i = 0; i < aryParam.Length; ++i)
+		{
+			Type type = aryParam[i].ParameterType;
+			int n;
+			float f;
+			bool b;
+			if (i > 0 || strArg == null)
+			{
+				if (!aryParam[i].IsOptional)
+					return null;
+				aryArg[i] = aryParam[i].DefaultValue;
+			}
+			else if (type == typeof(string))
+				aryArg[i] = strArg;
+			else if (type == typeof(int) && int.TryParse(strArg, out n))
+				aryArg[i] = n;
+			else if (type == typeof(float) && float.TryParse(strArg, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+				aryArg[i] = f;
+			else if (type == typeof(bool) && bool.TryParse(strArg, out b))
+				aryArg[i] = b;
+			else
+				return null;
+		}
+		return aryArg;
+	}
+
+	// 맨 위 페이지와, 켜진 Text마다 오브젝트 경로와 글 (빈 글은 빼고, 줄바꿈은 \n으로)
+	static void PrintScreen()
+	{
+		UIPage page = UIMgr.focused;
+		Console.WriteLine(page == null ? "no focused page" : "page: " + page.GetType().Name + " (" + page.name + ")");
+		foreach (GameObject go in Engine.Roots())
+		{
+			foreach (Text text in go.transform.GetComponentsInChildren<Text>(false))
+			{
+				if (text.text.Length == 0)
+					continue;
+				string strPath = text.name;
+				for (Transform tr = text.transform.parent; tr != null; tr = tr.parent)
+					strPath = tr.name + "/" + strPath;
+				Console.WriteLine(strPath + ": " + text.text.Replace("\n", "\\n"));
+			}
+		}
+	}
+}

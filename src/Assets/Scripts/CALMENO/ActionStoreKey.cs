@@ -1,0 +1,12 @@
+namespace CALMENO
+{
+    public enum ActionStoreKey
+    {
+        eBuildPack,
+        eEgg,
+        eMWCompose,
+        eMonCompose,
+        eMonModi,
+        eRoomModi
+    }
+}

@@ -1,0 +1,11 @@
+namespace CALMENO
+{
+    public enum Element
+    {
+        eFire,
+        eWater,
+        eEarth,
+        eDark,
+        eLight
+    }
+}

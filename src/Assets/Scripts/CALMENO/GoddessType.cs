@@ -1,0 +1,10 @@
+namespace CALMENO
+{
+    public enum GoddessType
+    {
+        eGoddessConfuse,
+        eGoddessGiant,
+        eGoddessPoison,
+        eGoddessSpeed
+    }
+}

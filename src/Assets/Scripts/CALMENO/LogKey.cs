@@ -1,0 +1,36 @@
+namespace CALMENO
+{
+    public enum LogKey
+    {
+        eAccGold,
+        eAccMonCnt,
+        eBatchMonsterCnt,
+        eBuildTrapCnt,
+        eMWLvMax,
+        eMonNoBatchDays,
+        eMonNoDieAlive,
+        eMonsterRage,
+        eNoBuildFunctionDays,
+        eNoCultureDays,
+        eNoDealerDays,
+        eNoMWComposeDays,
+        eNoSpecialModiRoomDays,
+        eReAllRoomInDungeon,
+        eReBuildRoom,
+        eReCultureGirlMon,
+        eReCultureMon,
+        eSpecialModiMonOneGame,
+        eSpecialModiRoomOneGame,
+        eDaysMaxDiff0,
+        eDaysMaxDiff1,
+        eDaysMaxDiff2,
+        eDaysMaxDiff3,
+        eDaysMaxDiff4,
+        eDaysMaxDiff5,
+        eDaysMaxDiff6,
+        eDaysMaxDiff7,
+        eDaysMaxDiff8,
+        eDaysMaxDiff9,
+        eDaysMaxDiff10
+    }
+}

@@ -1,0 +1,7 @@
+namespace CALMENO
+{
+    public enum PositionType
+    {
+        eNone
+    }
+}

@@ -1,0 +1,9 @@
+namespace CALMENO
+{
+    public enum QuestCategory
+    {
+        eGrowth,
+        eSurvival,
+        eChallenge
+    }
+}

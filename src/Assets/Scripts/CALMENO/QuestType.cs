@@ -1,0 +1,35 @@
+namespace CALMENO
+{
+    public enum QuestType
+    {
+        eBuildTrap,
+        eElizabethRebirthLv,
+        eEmmaRebirthLv,
+        eFloriaRebirthLv,
+        eLilithRebirthLv,
+        eMWLv,
+        eMaryElleRebirthLv,
+        eMonsterBatch,
+        eNoBuildFunctionSurvival,
+        eNoCultureSurvival,
+        eNoDearlerSurvival,
+        eNoMWUpgradeSurvival,
+        eNoSpecialModiRoomSurvival,
+        eOneMonsterAccRage,
+        eRebeccaRebirthLv,
+        eSpecialModiMonsterOneGame,
+        eSpecialModiRoomOneGame,
+        eSurvivalDays,
+        eSurvivalDaysDiff1,
+        eSurvivalDaysDiff2,
+        eSurvivalDaysDiff3,
+        eSurvivalDaysDiff4,
+        eSurvivalDaysDiff5,
+        eSurvivalDaysDiff6,
+        eSurvivalDaysDiff7,
+        eSurvivalDaysDiff8,
+        eSurvivalDaysDiff9,
+        eSurvivalDaysDiff10,
+        eTaniaRebirthLv
+    }
+}

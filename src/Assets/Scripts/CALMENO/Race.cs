@@ -1,0 +1,11 @@
+namespace CALMENO
+{
+    public enum Race
+    {
+        eHuman,
+        eDemon,
+        eBeast,
+        eUndead,
+        eDragon
+    }
+}

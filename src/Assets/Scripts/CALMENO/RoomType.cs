@@ -1,0 +1,11 @@
+namespace CALMENO
+{
+    public enum RoomType
+    {
+        eNone,
+        eFight,
+        eTrap,
+        eFunction,
+        eShrine
+    }
+}

@@ -1,0 +1,8 @@
+namespace CALMENO
+{
+    public enum TaskType
+    {
+        eNormal,
+        eSub
+    }
+}
