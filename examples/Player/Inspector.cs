@@ -21,6 +21,8 @@ public static class Inspector
 		{ "listBattleText", 1 },    // 코드가 빈 리스트로 두지만 씬이 원본 하나를 넣어 둠
 		{ "listMonster", 0 },       // Room: 실행 중에 채움
 		{ "listHero", 0 },
+		{ "listCategoryImg", 2 },   // 마석 상점 탭: 마석, 금단
+		{ "listDetailCateImg", 3 }, // 꾸러미 상세 탭: 능력, 기능, 해금
 	};
 
 	static Assembly asmEngine = typeof(Component).Assembly;

@@ -54,6 +54,9 @@ public static class Player
 				case "tap":
 					Tap(aryWord[1], aryWord[2], aryWord.Length > 3 ? string.Join(" ", aryWord, 3, aryWord.Length - 3) : null);
 					break;
+				case "set":
+					Set(aryWord[1], aryWord[2], aryWord[3]);
+					break;
 				case "wait":
 					Engine.Run(float.Parse(aryWord[1], CultureInfo.InvariantCulture));
 					break;
@@ -91,23 +94,10 @@ public static class Player
 		return sw.ToString();
 	}
 
-	// 인스펙터에 이어 둔 버튼처럼: Type#n 번째 활성 컴포넌트의 Method를 인자 하나(int, float, bool, string)로 부름
+	// 인스펙터에 이어 둔 버튼처럼: Type#n 번째 활성 컴포넌트의 Method를 인자 하나(int, float, bool, string, 또는 Type#n의 컴포넌트)로 부름
 	static void Tap(string strTarget, string strMethod, string strArg)
 	{
-		string[] aryTarget = strTarget.Split('#');
-		int nIndex = aryTarget.Length > 1 ? int.Parse(aryTarget[1]) : 0;
-		Component comp = null;
-		foreach (GameObject go in Engine.Roots())
-		{
-			foreach (Component c in go.transform.GetComponentsInChildren<Component>(false))
-			{
-				for (Type t = c.GetType(); t != null && comp == null; t = t.BaseType)
-				{
-					if (t.Name == aryTarget[0] && nIndex-- == 0)
-						comp = c;
-				}
-			}
-		}
+		Component comp = Find(strTarget);
 		if (comp == null)
 		{
 			Console.WriteLine("no active " + strTarget);
@@ -136,7 +126,42 @@ public static class Player
 		Console.WriteLine("no " + strMethod + (strArg == null ? "()" : "(" + strArg + ")") + " on " + strTarget);
 	}
 
-	// 첫 매개변수에 인자, 나머지는 기본값. 맞지 않으면 null
+	// 토글을 누르거나 슬라이더를 옮긴 손처럼: Type#n 번째 활성 컴포넌트의 필드에 든 Toggle의 isOn, Slider의 value를 바꿈
+	// (인스펙터에서 그 값 바뀜에 이어 둔 처리는 이어서 tap으로)
+	static void Set(string strTarget, string strField, string strValue)
+	{
+		Component comp = Find(strTarget);
+		FieldInfo fi = comp == null ? null : comp.GetType().GetField(strField);
+		object control = fi == null ? null : fi.GetValue(comp);
+		if (control is Toggle)
+			((Toggle)control).isOn = bool.Parse(strValue);
+		else if (control is Slider)
+			((Slider)control).value = float.Parse(strValue, CultureInfo.InvariantCulture);
+		else
+			Console.WriteLine("no Toggle or Slider " + strField + " on " + strTarget);
+	}
+
+	// Type#n 번째 활성 컴포넌트, 없으면 null
+	static Component Find(string strTarget)
+	{
+		string[] aryTarget = strTarget.Split('#');
+		int nIndex = aryTarget.Length > 1 ? int.Parse(aryTarget[1]) : 0;
+		Component comp = null;
+		foreach (GameObject go in Engine.Roots())
+		{
+			foreach (Component c in go.transform.GetComponentsInChildren<Component>(false))
+			{
+				for (Type t = c.GetType(); t != null && comp == null; t = t.BaseType)
+				{
+					if (t.Name == aryTarget[0] && nIndex-- == 0)
+						comp = c;
+				}
+			}
+		}
+		return comp;
+	}
+
+	// 첫 매개변수에 인자 (컴포넌트 매개변수면 Type#n의 그 컴포넌트), 나머지는 기본값. 맞지 않으면 null
 	static object[] Args(MethodInfo mi, string strArg)
 	{
 		ParameterInfo[] aryParam = mi.GetParameters();
@@ -163,27 +188,32 @@ public static class Player
 				aryArg[i] = f;
 			else if (type == typeof(bool) && bool.TryParse(strArg, out b))
 				aryArg[i] = b;
+			else if (typeof(Component).IsAssignableFrom(type) && type.IsInstanceOfType(Find(strArg)))
+				aryArg[i] = Find(strArg);
 			else
 				return null;
 		}
 		return aryArg;
 	}
 
-	// 맨 위 페이지와, 켜진 Text마다 오브젝트 경로와 글 (빈 글은 빼고, 줄바꿈은 \n으로)
+	// 맨 위 페이지와, 켜진 Text와 Slider마다 오브젝트 경로와 글 (빈 글은 빼고, 줄바꿈은 \n으로)
 	static void PrintScreen()
 	{
 		UIPage page = UIMgr.focused;
 		Console.WriteLine(page == null ? "no focused page" : "page: " + page.GetType().Name + " (" + page.name + ")");
 		foreach (GameObject go in Engine.Roots())
 		{
-			foreach (Text text in go.transform.GetComponentsInChildren<Text>(false))
+			foreach (Component text in go.transform.GetComponentsInChildren<Component>(false))
 			{
-				if (text.text.Length == 0)
+				// 슬라이더는 그 값
+				string strText = text is Text ? ((Text)text).text : text is Slider ? ((Slider)text).value.ToString(CultureInfo.InvariantCulture) : "";
+				// 꺼 둔 Text(enabled = false)는 보이지 않음
+				if (strText.Length == 0 || (text is Text && !((Text)text).enabled))
 					continue;
 				string strPath = text.name;
 				for (Transform tr = text.transform.parent; tr != null; tr = tr.parent)
 					strPath = tr.name + "/" + strPath;
-				Console.WriteLine(strPath + ": " + text.text.Replace("\n", "\\n"));
+				Console.WriteLine(strPath + ": " + strText.Replace("\n", "\\n"));
 			}
 		}
 	}

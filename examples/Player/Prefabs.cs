@@ -75,6 +75,49 @@ public static class Prefabs
 		option.textRetireMenu.transform.SetParent(option.goRetire.transform, false);
 		option.textQuit.transform.SetParent(option.goQuit.transform, false);
 
+		// 도감: 상세 카드는 상세 배경 안에, 항목의 물음표와 자물쇠 그림은 그 글자로
+		PopupDic dic = mgr.listEtcPrefab.Find(go => go.name == "PopupDic").GetComponent<PopupDic>();
+		dic.cardItem.transform.SetParent(dic.bgDetail.transform, false);
+		GameObject goQM = new GameObject("textQM");
+		goQM.transform.SetParent(dic.listDicItem[0].ImgQM.transform, false);
+		goQM.AddComponent<Text>().text = "?";
+		GameObject goLock = new GameObject("textLock");
+		goLock.transform.SetParent(dic.listDicItem[0].ImgLock.transform, false);
+		goLock.AddComponent<Text>().text = "Lock";
+
+		// 계승 알림: 몬스터 칸과 방 칸이 제 제목과 목록을 품음
+		PopupSuccessionMsg succ = mgr.listEtcPrefab.Find(go => go.name == "PopupSuccession").GetComponent<PopupSuccessionMsg>();
+		succ.textMonTitle.transform.SetParent(succ.goMon.transform, false);
+		succ.listSuccMonster[0].transform.SetParent(succ.goMon.transform, false);
+		succ.textRoomTitle.transform.SetParent(succ.goRoom.transform, false);
+		succ.listSuccRoom[0].transform.SetParent(succ.goRoom.transform, false);
+
+		// 게임 오버: 단계마다 켜지는 패널이 제 글과 목록을 품음
+		PopupGameOver over = mgr.listEtcPrefab.Find(go => go.name == "PopupGameOver").GetComponent<PopupGameOver>();
+		Nest(over.goBattleInfo, over.listItem[0], over.txtTotalDesc, over.txtTotalPt);
+		Nest(over.goMWInfo, over.txtName, over.imgMW, over.aniMW, over.scLvBar, over.rtExpBarBefore, over.rtExpBar, over.rtLvBar,
+			over.txtExpPer, over.txtLvDesc, over.txtLv);
+		Nest(over.goRebirthInfo, over.txtUserRebirthTitle, over.txtUserRebirthLv, over.rtUserRebirthDef, over.rtUserRebirthCalc,
+			over.rtUserRebirthLv, over.txtMaseogCnt, over.rtMaseog, over.rtMaseogB, over.imgMaseog, over.rtMaseogMask);
+		Nest(over.goCardSelect, over.listCard[0], over.txtUnlockSelect, over.txtUnlockTitle);
+		Nest(over.goMonSucc, over.textSuccMonTitle, over.listSelectMon[0], over.listMonsterSucc[0]);
+		Nest(over.goRoomSucc, over.textSuccRoomTitle, over.listSelectRoom[0], over.listRoomSucc[0]);
+		Nest(over.goBack, over.textBack);
+		Nest(over.btnRebirth.gameObject, over.txtBtn);
+
+		// 마석 상점: 꾸러미 상세와 해금 카드 고르기 패널이 제 글과 목록을 품음
+		PopupRebirthStore store = mgr.listEtcPrefab.Find(go => go.name == "PopupRebirthStore").GetComponent<PopupRebirthStore>();
+		Nest(store.goPackDetail, store.textDetailTitle, store.textDetailCate1, store.textDetailCate2, store.textDetailCate3,
+			store.listDetailCateImg[0], store.listDetailCateImg[1], store.listDetailCateImg[2], store.listDetailCards[0]);
+		Nest(store.goUnlockCardSelect, store.textSelectCardTitle, store.listSelectCard[0], store.btnUnlockCardSelect);
+		Nest(store.btnUnlockCardSelect.gameObject, store.textUnlockCard);
+		Nest(store.btnBuy.gameObject, store.textBuy);
+
+		// 레시피: 몬스터와 방의 레시피 목록은 제 종류의 판 안에
+		PopupRecipe recipe = mgr.listEtcPrefab.Find(go => go.name == "PopupRecipe").GetComponent<PopupRecipe>();
+		Nest(recipe.goMonRecipePanel, recipe.listMonsterRecipeItem[0]);
+		Nest(recipe.goRoomRecipePanel, recipe.listRoomRecipeItem[0]);
+
 		foreach (KeyValuePair<string, Vector2[]> pair in dictMap)
 		{
 			Area area = (Area)Prefab(pair.Key, typeof(Area));
@@ -96,6 +139,12 @@ public static class Prefabs
 		Art(mgr.listEquipment, BData.dictEquipment.Values.Select(equip => equip.strIcon));
 		Art(mgr.listRebirthStoreIcon, BData.dictRebirthStore.Keys.Concat(BData.dictRebirthStorePack.Keys).Select(eKey => eKey.ToString()));
 		Art(mgr.listFont, new[] { "JKG-M_3", "AritaHeiti-Medium", "GyeonggiBatang" });
+	}
+
+	static void Nest(GameObject goParent, params Component[] aryChild)
+	{
+		foreach (Component child in aryChild)
+			child.transform.SetParent(goParent.transform, false);
 	}
 
 	static Component Prefab(string strName, Type type)

@@ -88,7 +88,10 @@ public static class Scenes
 		Inspector.Fill(page, 0);
 
 		// SettingUI가 켜고 끄는 패널마다 그 안의 것
-		Under(page.goUICardSelect, page.textCardSelect, page.textCardSkip, page.goCardSkip, page.goCardSelectSave, page.glgCardSelect);
+		Under(page.goUICardSelect, page.goCardSkip, page.goCardSelectSave, page.glgCardSelect);
+		// 카드 고르기의 넘기기와 고르기 버튼 글
+		Under(page.goCardSkip, page.textCardSkip);
+		Under(page.goCardSelectSave, page.textCardSelect);
 		Under(page.goUIPlayerCardList, page.listPlayerCardItem[0], page.goPlayerCardListSkip, page.goPlayerCardListSelect,
 			page.srPlayerCardListScroll, page.goPlayerCardListNext);
 		Under(page.goPlayerCardListNext, page.textPlayerCardListNext);
@@ -104,7 +107,8 @@ public static class Scenes
 		Under(page.goAutoAtkElt, page.textAutoAtkDesc, page.toggleAutoAtk, page.imgToggleAutoAtk, page.textToggleAutoAtk, page.trToggleAutoAtk);
 		Under(page.goUIMonsterSet, page.listBatchMonItem[0], page.textAutoBatch, page.textReBatch, page.textBatchSave, page.rtMonsterBachSortBG);
 		Under(page.rtMonsterBachSortBG, page.btTextMonsterBatchSort);
-		Under(page.goUIDungeonSet, page.itemDungeonChn, page.itemDungeonUpg, page.itemDungeonSet, page.btnDungeonChn, page.btnDungeonUpg, page.btnDungeonSet);
+		Under(page.goUIDungeonSet, page.itemDungeonChn, page.itemDungeonUpg, page.itemDungeonSet, page.btnDungeonChn, page.btnDungeonUpg, page.btnDungeonSet,
+			page.textBuildSkip);
 		Under(page.btnDungeonChn, page.txtDungeonChn);
 		Under(page.btnDungeonUpg, page.txtDungeonUpg);
 		Under(page.btnDungeonSet, page.txtDungeonSet);
@@ -113,7 +117,8 @@ public static class Scenes
 		Under(page.goUIBattleReward, page.rtBattleRewardPanel, page.goBattleRewardBack, page.txtBattleRewardTitle, page.textBattleRewardNext);
 		Under(page.rtBattleRewardPanel, page.listBattleRewardItem[0]);
 		Under(page.goBattleRewardBack, page.textBattleRewardBack);
-		Under(page.goUIMWCompose, page.itemMWComposeCard, page.listMWComposeMon[0], page.goMWComposeConfirm, page.goMWComposeBack, page.textMWComposeNext);
+		Under(page.goUIMWCompose, page.itemMWComposeCard, page.listMWComposeMon[0], page.goMWComposeConfirm, page.goMWComposeBack, page.textMWComposeNext,
+			page.BtCompareSortText, page.ScrollRectCompareItems);
 		Under(page.goMWComposeConfirm, page.textMWComposeConfirm);
 		Under(page.goMWComposeBack, page.textMWComposeBack);
 		Under(page.goUITopbarMonView, page.listTopbarMonViewItem[0], page.srTopbarMonListScroll);
@@ -130,7 +135,7 @@ public static class Scenes
 		Under(page.goUIMonsterList, page.listMonsterLists[0], page.MWMonsterLists, page.ScrollRectMonsterLists, page.BtTextMonsterList);
 		Under(page.goUIMonsterComposeList, page.listMonsterComposeTargetLists[0], page.monsterComposeFirst, page.monsterComposeSecond,
 			page.rtMonsterComposeLists, page.ScrollRectMonsterComposeLists, page.goMonsterComposeSelect, page.goMonsterComposeNext,
-			page.txtMonsterComposeList, page.BtCompareSortText, page.ScrollRectCompareItems);
+			page.txtMonsterComposeList);
 		Under(page.goMonsterComposeSelect, page.txtMonsterComposeConfirm);
 		Under(page.goMonsterComposeNext, page.txtMonsterComposeBack);
 		Under(page.goUIChoiceMonCompose, page.btnChoiceConfirm, page.listChoiceMonCom[0]);
@@ -140,6 +145,9 @@ public static class Scenes
 		Under(page.goTopbarMWTitle, page.textMawangName, page.textMawangHP, page.rtMawngHP, page.imgMawangSym);
 		Under(page.goDay, page.textDay);
 		Under(page.goMenuTitle, page.txtMenuTitle);
+		// 상단 메뉴를 닫는 돌아가기 버튼과 그 글: 메뉴가 열릴 때만 켜짐
+		Under(page.topMenuRollbackButton, page.txtBack);
+		page.topMenuRollbackButton.SetActive(false);
 		Under(page.goTopDesc, page.txtTopDesc);
 		Under(page.goMiddleDesc, page.txtMiddleDesc);
 		Under(page.goTutorial, page.textTitle, page.TextTutorial, page.goTutoBackButton, page.goTutoNextButton);
@@ -147,6 +155,8 @@ public static class Scenes
 		Under(page.goEndBossBattle, page.imgTempBossEndBlack, page.txtTempBossEnd);
 		// 떠오르는 전투 글자: 글자 메시와 그 렌더러
 		page.listBattleText[0].gameObject.AddComponent<MeshRenderer>();
+		// 용사는 던전 입구(오른쪽 끝 칸의 오른쪽 길) 밖에서 나타나 걸어 들어옴
+		page.HeroGrp.localPosition = new Vector3(320f, 0f, 0f);
 
 		On(shutter);
 		On(tree);

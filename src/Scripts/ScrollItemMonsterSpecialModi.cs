@@ -34,7 +34,7 @@ public class ScrollItemMonsterSpecialModi : MonoBehaviour
 		}
 	}
 
-	public void InitItem(UnitData _data, Dictionary<short, List<long>> dictHaveUnit, bool bSetting = false)
+	public void InitItem(UnitData _data, Dictionary<short, List<long>> dictHaveUnit, bool bSetting = true)
 	{
 		data = _data;
 

@@ -7,6 +7,9 @@ public static class TestGame
 	{
 		if (bNewData)
 			System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory().FullName);
+		// 프로그램을 새로 띄운 것처럼 저장되는 판과 옵션을 처음으로: 이어하기는 저장에서만 옴
+		GC.current = new CALMENO.SaveData();
+		GC.option = new CALMENO.SaveOption();
 		return Player.Boot();
 	}
 

@@ -154,8 +154,8 @@ public class PopupMsg : UIPage
             case "NextDay":
                 {
                     GC.listBattleReward.Clear();
-                    pageDefence.obj.NextDay();
                     UIMgr.RemoveTop();
+                    pageDefence.obj.NextDay();
                     break;
                 }
             case "MonsterBatch":

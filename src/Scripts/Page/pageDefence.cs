@@ -176,6 +176,7 @@ public partial class pageDefence : UIMgr
             if (nComplete >= dataList[i].listMax.Count)
                 continue;
 
+            nTempQuestCnt++;
             if (GC.CheckQuest(dataList[i]) >= 1)
                 GC.CompleteQuest(dataList[i]);
         }
@@ -306,6 +307,26 @@ public partial class pageDefence : UIMgr
         }
 
         NextScene(true);
+    }
+
+    /// <summary>
+    /// 자동 배치 : 미배치 몬스터를 전투방마다 빈 자리만큼 차례로
+    /// </summary>
+    public void OnClickAutoBatch()
+    {
+        List<Area> listArea = new List<Area>(dictArea.Values);
+        for (int i = 0; i < listArea.Count; i++)
+        {
+            Room room = listArea[i].scRoom;
+            if (room == null || !room.eType.Equals(RoomType.eFight))
+                continue;
+
+            while (listUnLocationMonstersAddBattleStat.Count > 0 && room.nMonsterCntInRoom < room.nMaxBatchMonster)
+            {
+                nSelectBatchMonsterPos = 0;
+                listArea[i].OnAutoMonsterBatch();
+            }
+        }
     }
 
     private void SetDungeon()

@@ -240,6 +240,11 @@ public partial class pageDefence : UIMgr {
     UIMgr.SetYesOrNo("SkipRewardSelect", BData.GetStrings("UI0176"), false);
   }
 
+  public void SkipBuild() {
+    UIMgr.PlaySoundOneShot("Pickup&Clicks114_btClick");
+    UIMgr.SetYesOrNo("SkipBuild", BData.GetStrings("UI0043"), false);
+  }
+
   public void RealSkipBuild() {
     GC.listDungeonSetData.RemoveAt(0);
     if (GC.listDungeonSetData.Count > 0) {
@@ -402,6 +407,7 @@ public partial class pageDefence : UIMgr {
     switch (eKey) {
     case TaskKey.eAstrologer:
       bUnitSkillChangeEnd = false;
+      eNowWork = CardCmd.eMonSkillChange;
       InitAstrologer();
       break;
     case TaskKey.eGeneralBattle:

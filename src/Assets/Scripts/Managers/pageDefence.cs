@@ -498,8 +498,8 @@ public partial class pageDefence : UIMgr
     {
         GC.CreateNewPlayerRoom(uBuildAreaUID, dataDungeonSet != null ? dataDungeonSet : (dataDungeonUpg != null ? dataDungeonUpg : dataDungeonChn));
         RefreshDungeon();
+        StartCoroutine(ViewBatchRoomMonster(false));    // 짓는 연출 뒤 UI는 되돌리지 않음
         RealSkipBuild();    // 놓은 방을 목록에서 빼고 다음 방 또는 다음 단계로
-        StartCoroutine(ViewBatchRoomMonster(true));
     }
 
     #endregion
@@ -714,6 +714,11 @@ public partial class pageDefence : UIMgr
 
         textAutoBatch.text = BData.GetStrings("UI0209");
         textReBatch.text = BData.GetStrings("UI0208");
+        textBatchSave.text = BData.GetStrings("UI0100");
+
+        txtDungeonSet.text = BData.GetStrings("UI0179");
+        txtDungeonUpg.text = BData.GetStrings("UI0042");
+        txtDungeonChn.text = BData.GetStrings("UI0160");
 
         textChoiceConfirm.text = BData.GetStrings("UI0101");
 

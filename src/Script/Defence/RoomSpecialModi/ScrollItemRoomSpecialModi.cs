@@ -34,7 +34,7 @@ public class ScrollItemRoomSpecialModi : MonoBehaviour
 		}
 	}
 
-	public void InitItem(RoomData _data, Dictionary<RoomKey, List<long>> dictHaveRoom, RectTransform rtToolTip, RectTransform rtPopup = null, bool bSetting = false)
+	public void InitItem(RoomData _data, Dictionary<RoomKey, List<long>> dictHaveRoom, RectTransform rtToolTip, RectTransform rtPopup = null, bool bSetting = true)
 	{
 		data = _data;
 

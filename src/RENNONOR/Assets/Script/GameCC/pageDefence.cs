@@ -894,10 +894,49 @@ public partial class pageDefence : UIMgr
     {
         if (bTopPlayerMonMenu) { RollbackUI(); return; }
 
-        BackupUI();
+        if (!bUIActiveSave) BackupUI();
         bTopPlayerMonMenu = true;
         SettingUI(CALMENO.UIActionType.eTopbarViewCard);
         InitMonsterList();
+    }
+
+    public void OnClickActionCardMenu()   //상단 행동 카드 트리 보기/닫기 (보기만, 선택은 막힘)
+    {
+        if (bTopActionCardMenu) { RollbackUI(); return; }
+
+        if (!bUIActiveSave) BackupUI();
+        bTopActionCardMenu = true;
+        SettingUI(CALMENO.UIActionType.eActionCardTree);
+    }
+
+    public void OnClickDungeonMenu()   //상단 던전 보기/닫기
+    {
+        if (bTopDungeonMenu) { RollbackUI(); return; }
+
+        if (!bUIActiveSave) BackupUI();
+        bTopDungeonMenu = true;
+        SettingUI(CALMENO.UIActionType.eNone);
+    }
+
+    public void OnClickQuestMenu()   //상단 퀘스트 목록 열기/닫기
+    {
+        if (bTopQuestMenu) { RollbackUI(); return; }
+
+        if (!bUIActiveSave) BackupUI();
+        bTopQuestMenu = true;
+        SettingUI(CALMENO.UIActionType.eQuest);
+
+        List<CALMENO.QuestData> list = new List<CALMENO.QuestData>(BData.dictQuest.Values);
+        for (int i = 0; i < list.Count; i++)
+        {
+            if (i >= listQuestItem.Count)
+            {
+                GameObject go = Instantiate(listQuestItem[0].gameObject);
+                go.transform.SetParent(listQuestItem[0].transform.parent, false);
+                listQuestItem.Add(go.GetComponent<ScrollItemQuest>());
+            }
+            listQuestItem[i].InitItem(list[i]);
+        }
     }
 
     #region Button Event

@@ -1,0 +1,102 @@
+using System;
+using CALMENO;
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class NightBattleTests
+{
+	// 새 게임: 첫날의 행동 카드는 모두 전투
+	static void NewGame()
+	{
+		TestGame.Boot();
+		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle OnDiffSelect", "tap pageTitle OnNewGame", "wait 5");
+	}
+
+	// 조건이 설 때까지 (최대 nMax초) 기다림
+	static string WaitFor(Func<bool> cond, int nMax = 40)
+	{
+		string strOut = "";
+		for (int i = 0; i < nMax && !cond(); ++i)
+			strOut += TestGame.Do("wait 1");
+		return strOut;
+	}
+
+	// tap Hero가 누르는 용사: 켜진 첫 용사
+	static Hero FirstHero()
+	{
+		Hero[] aryHero = pageDefence.obj.HeroGrp.GetComponentsInChildren<Hero>(false);
+		return aryHero.Length > 0 ? aryHero[0] : null;
+	}
+
+	[Fact]
+	public void BattleWonWithAPowerOnAHeroGivesResultRewardsAndTheNextDay()
+	{
+		NewGame();
+		string strOut = TestGame.Do("tap ActionCard OnClick", "wait 3", "screen");
+		Assert.Equal(UIActionType.eBattle, GC.eDungeonUIType);
+		Assert.Contains("listPower0/textMana: 2", strOut);
+
+		// 마나가 모자라면 권능은 쓰이지 않음
+		float fMana = GC.fMana;
+		Assert.True(fMana < 4);
+		strOut = TestGame.Do("tap PowerElt#1 OnClick", "screen");
+		Assert.Contains("AlertBox/txtAlertMsg: <color='orange'>Power : Charm</color>", strOut);
+		Assert.Equal(fMana, GC.fMana);
+
+		// 던전 안의 용사를 눌러 채찍질
+		WaitFor(() => GC.fMana >= 2 && FirstHero() != null && FirstHero().nowArea != null);
+		Hero hero = FirstHero();
+		float fHP = hero.fCurrentHP;
+		fMana = GC.fMana;
+		strOut = TestGame.Do("tap Hero OnMouseUpAsButton", "screen");
+		Assert.Contains("AlertBox/txtAlertMsg: <color='orange'>Power : Whip</color>", strOut);
+		// 채찍질 값 2 (쓰러뜨리면 마나가 조금 돌아옴)
+		Assert.True(GC.fMana < fMana - 1);
+		Assert.True(hero.fCurrentHP < fHP);
+
+		strOut = TestGame.Do("tap pageDefence ChageAttach", "screen");
+		Assert.Contains("goUIBattle/AttachTxt: x2", strOut);
+		Time.timeScale = 4;
+		strOut += WaitFor(() => GC.eDungeonUIType == UIActionType.eBattleResult);
+		strOut += TestGame.Do("wait 1", "screen");
+		Assert.Contains("txtBattleResultTitle: - Battle Result -", strOut);
+		Assert.Contains("listBattleResultItem0/textTitle: Monster", strOut);
+		Assert.Contains("listBattleResultItem0(Clone)/textTitle: Rooms", strOut);
+		Assert.True(GC.current.fMWHP > 0);
+
+		// 보상: 금화와 보상 카드
+		strOut = TestGame.Do("tap pageDefence ViewBattleResult", "screen");
+		Assert.Contains("listBattleRewardItem0/txtName: " + (long)pageDefence.obj.nBattleGold + " Gold", strOut);
+		Assert.Contains("txtName: Reward Cards", strOut);
+		long nGold = (long)GC.nGold;
+		TestGame.Do("tap ScrollItemCard OnClick");
+		Assert.Equal(nGold + (long)pageDefence.obj.nBattleGold, (long)GC.nGold);
+		strOut = TestGame.Do("tap ScrollItemCard OnClick", "wait 1", "screen");
+		Assert.Equal(UIActionType.eCardSelector, GC.eDungeonUIType);
+		Assert.Contains("glgCardSelect/CardItem(Clone)/txtName", strOut);
+		Assert.Empty(GC.listBattleReward);
+
+		strOut = TestGame.Do("tap pageDefence SkipCardSelect", "tap PopupMsg ClickYes", "tap pageDefence NextDay", "wait 3", "screen");
+		Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+		Assert.Contains("cvTree1/listActionCardD10/txtActionName", strOut);
+		Assert.DoesNotContain("Exception", strOut);
+	}
+
+	[Fact]
+	public void DemonLordFallingInBattleEndsInTheGameOverScreen()
+	{
+		NewGame();
+		// 여러 날 싸워 지친 마왕
+		GC.current.fMWHP = 1;
+		string strOut = TestGame.Do("tap ActionCard OnClick", "wait 3", "tap pageDefence ChageAttach");
+		Time.timeScale = 4;
+		strOut += WaitFor(() => UIMgr.focused is PopupGameOver);
+		strOut += TestGame.Do("screen");
+		Assert.Equal(0f, (float)GC.current.fMWHP);
+		Assert.True(pageDefence.obj.MWUnit.isDead);
+		Assert.Contains("page: PopupGameOver", strOut);
+		Assert.Contains("textMawangHP: 0/300", strOut);
+		Assert.DoesNotContain("Exception", strOut);
+	}
+}

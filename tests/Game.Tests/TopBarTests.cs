@@ -1,0 +1,164 @@
+using CALMENO;
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class TopBarTests
+{
+	// 새 게임으로 던전에 들어가 첫 튜토리얼을 닫음
+	static string EnterDefence()
+	{
+		TestGame.Boot();
+		return TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame", "wait 4",
+			"tap pageDefence CloseTutorial");
+	}
+
+	[Fact]
+	public void TopBarViewsOpenOverThePanelAndRollBack()
+	{
+		EnterDefence();
+		pageDefence.obj.SettingUI(UIActionType.eActionEvent);
+		string strOut = TestGame.Do("screen");
+		Assert.Contains("textQuestCnt: " + BData.dictQuest.Count, strOut);
+		Assert.DoesNotContain("txtBack", strOut);
+
+		strOut = TestGame.Do("tap pageDefence OnClickActionCardMenu", "tap ActionCard OnClick", "screen");
+		Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+		Assert.Contains("txtActionName", strOut);
+		Assert.Contains("topMenuRollbackButton/txtBack: Back", strOut);
+		Assert.Equal(0, GC.nDay);
+		strOut = TestGame.Do("tap pageDefence RollbackUI", "screen");
+		Assert.Equal(UIActionType.eActionEvent, GC.eDungeonUIType);
+		Assert.True(pageDefence.obj.goUIActionEvent.activeSelf);
+		Assert.DoesNotContain("txtActionName", strOut);
+		Assert.DoesNotContain("txtBack", strOut);
+
+		TestGame.Do("tap pageDefence OnClickDungeonMenu");
+		Assert.Equal(UIActionType.eNone, GC.eDungeonUIType);
+		Assert.True(pageDefence.obj.bTopDungeonMenu);
+		Assert.False(pageDefence.obj.goUIActionEvent.activeSelf);
+		TestGame.Do("key Escape");
+		Assert.Equal(UIActionType.eActionEvent, GC.eDungeonUIType);
+
+		strOut = TestGame.Do("tap pageDefence OnClickMonsterListMenu", "wait 1", "screen");
+		Assert.Contains("goMenuTitle/txtMenuTitle: Monsters", strOut);
+		Assert.Contains("goUIMonsterList/MWMonsterLists/txtName: Lilith", strOut);
+		TestGame.Do("tap pageDefence OnClickMonsterListMenu");
+		Assert.True(pageDefence.obj.goUIActionEvent.activeSelf);
+
+		GC.current.dictQuest[QuestType.eBuildTrap] = 3;
+		pageDefence.obj.RefreshTopBar();
+		strOut = TestGame.Do("tap pageDefence OnClickQuestMenu", "wait 1", "screen");
+		Assert.Contains("goMenuTitle/txtMenuTitle: Quests", strOut);
+		Assert.Contains("textDesc: Build traps", strOut);
+		Assert.Contains("textDesc: Place many monsters at once", strOut);
+		Assert.Contains("textQuestCnt: " + (BData.dictQuest.Count - 1), strOut);
+		strOut = TestGame.Do("tap pageDefence OnClickQuestMenu", "screen");
+		Assert.Equal(UIActionType.eActionEvent, GC.eDungeonUIType);
+		Assert.DoesNotContain("Build traps", strOut);
+		Assert.DoesNotContain("Exception", strOut);
+	}
+
+	[Fact]
+	public void PopupsFromTheDefenceScreenShowTheirEntriesAndClose()
+	{
+		EnterDefence();
+		GC.AddRelic(RelicKey.eApple);
+
+		string strOut = TestGame.Do("tap pageDefence OnClickNightMenu PopupQuest", "wait 1", "screen");
+		Assert.Contains("page: PopupQuest", strOut);
+		Assert.Contains("listQuest0/textDesc: Raise Lilith's growth level", strOut);
+		Assert.Contains("textDesc: Build traps", strOut);
+		TestGame.Do("tap PopupQuest OnClose");
+		Assert.Same(pageDefence.obj, UIMgr.focused);
+		TestGame.Do("tap pageDefence OnClickNightMenu PopupQuest", "wait 1", "key Escape");
+		Assert.Same(pageDefence.obj, UIMgr.focused);
+
+		strOut = TestGame.Do("tap pageDefence OnClickNightMenu PopupRelicInven", "wait 1", "screen");
+		Assert.Contains("page: popupRelicInven", strOut);
+		Assert.Equal("eApple", ((popupRelicInven)UIMgr.focused).listRelicItem[0].imgRelic.sprite.name);
+		TestGame.Do("key Escape");
+		Assert.Same(pageDefence.obj, UIMgr.focused);
+
+		strOut = TestGame.Do("tap pageDefence OnClickNightMenu PopupRecipe", "wait 1", "screen");
+		Assert.Contains("page: PopupRecipe", strOut);
+		Assert.Contains("listMonsterRecipeItem0/textName:", strOut);
+		TestGame.Do("key Escape");
+		Assert.Same(pageDefence.obj, UIMgr.focused);
+		TestGame.Do("tap pageDefence OnClickNightMenu PopupRecipe", "wait 1", "tap PopupRecipe OnClose");
+		strOut += TestGame.Do("wait 1", "screen");
+		Assert.Same(pageDefence.obj, UIMgr.focused);
+		Assert.DoesNotContain("PopupRecipe", strOut.Substring(strOut.LastIndexOf("page:")));
+		Assert.DoesNotContain("Exception", strOut);
+	}
+
+	[Fact]
+	public void RelicTooltipShowsItsDescriptionAndATapElsewhereClosesIt()
+	{
+		EnterDefence();
+		GC.AddRelic(RelicKey.eApple);
+		TestGame.Do("tap pageDefence OnClickNightMenu PopupRelicInven", "wait 1");
+
+		string strOut = TestGame.Do("tap TopRelicElt OnClick", "screen");
+		Assert.Contains("textTitle: Relic : Apple", strOut);
+		Assert.Contains("textDesc: Demon Lord max HP +20.", strOut);
+		Assert.True(GC.tooltip.gameObject.activeSelf);
+
+		strOut = TestGame.Do("touch", "screen");
+		Assert.False(GC.tooltip.gameObject.activeSelf);
+		Assert.DoesNotContain("Relic : Apple", strOut);
+		Assert.DoesNotContain("Exception", strOut);
+	}
+
+	[Fact]
+	public void TutorialPagesForwardAndBackClosesAndShowsOncePerPanel()
+	{
+		string strOut = EnterDefence();
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialActionCard", 0));
+
+		strOut = TestGame.Do("tap pageDefence ClickTutorialButton", "screen");
+		Assert.Contains("goTutorial/TextTutorial: Each day, pick one action card to move forward.", strOut);
+		strOut = TestGame.Do("tap pageDefence OnClickTutorialNextButton", "screen");
+		Assert.DoesNotContain("Each day, pick one action card", strOut);
+		Assert.True(pageDefence.obj.goTutoBackButton.activeSelf);
+		strOut = TestGame.Do("tap pageDefence OnClickTutorialBackButton", "screen");
+		Assert.Contains("goTutorial/TextTutorial: Each day, pick one action card to move forward.", strOut);
+		Assert.False(pageDefence.obj.goTutoBackButton.activeSelf);
+		strOut = TestGame.Do("tap pageDefence CloseTutorial", "screen");
+		Assert.DoesNotContain("goTutorial", strOut);
+
+		// 같은 패널로 다시 들어와도 튜토리얼은 다시 뜨지 않음
+		pageDefence.obj.SettingUI(UIActionType.eActionCardTree);
+		Assert.False(pageDefence.obj.goTutorial.activeSelf);
+		Assert.True(pageDefence.obj.goTutorialButton.activeSelf);
+	}
+
+	[Fact]
+	public void CarriedOverMonsterReachesTheMonsterSet()
+	{
+		TestGame.Boot();
+		TestGame.Do("touch", "wait 3");
+		GC.BuyRebirthStore(ValueKey.eRebirthPack1, 1);
+		GC.UnlockRebirthStoreItem(ValueKey.eRebirthPack1, ValueKey.eSuccessionMon);
+		TestGame.Do("tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame", "wait 4",
+			"tap pageDefence OnClickOptionMenu", "tap pageOption GotoMain", "tap PopupMsg ClickYes", "wait 4");
+
+		string strOut = TestGame.Do("tap pageTitle OnCharSelect", "tap pageTitle InitSuccession",
+			"tap pageTitle SelectSuccMon ScrollItemSuccPlayerMon#0", "tap pageTitle InitRoomSuccession", "tap pageTitle OnNewGame", "wait 4", "screen");
+		Assert.Single(GC.current.listSuccMonster);
+		PlayerMonsterData dataSucc = GC.current.listSuccMonster[0];
+		Assert.Contains("page: PopupSuccessionMsg", strOut);
+		Assert.Contains("goMon/textMonTitle: Monster Succession", strOut);
+		Assert.DoesNotContain("textRoomTitle", strOut);
+		ScrollItemPlayerMonster item = ((PopupSuccessionMsg)UIMgr.focused).listSuccMonster[0];
+		Assert.True(item.gameObject.activeInHierarchy);
+		Assert.Same(dataSucc, item.data);
+
+		strOut = TestGame.Do("tap PopupSuccessionMsg OnClick", "wait 1", "screen");
+		Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+		Assert.Same(dataSucc, GC.current.dictMonster[dataSucc.uID]);
+		Assert.Contains(pageDefence.obj.listUnLocationMonstersAddBattleStat, m => m.data == dataSucc);
+		Assert.Contains("goUIMonsterSet", strOut);
+		Assert.DoesNotContain("Exception", strOut);
+	}
+}
