@@ -38,11 +38,11 @@ public class ComposeTests
 		string strOut = TestGame.Do("tap ScrollItemCard#0 OnClick", "screen");
 		Assert.True(pageDefence.obj.goCardSelectSave.activeSelf);
 		PlayerMonsterData dataNew = (PlayerMonsterData)pageDefence.obj.objSeleItem;
-		strOut = TestGame.Do("tap pageDefence OnSelectCard", "wait 2", "screen");
+		strOut = TestGame.Do("tap pageDefence OnSelectCard", "screen");
 		Assert.Equal(5, GC.current.dictMonster.Count);
 		Assert.Same(dataNew, GC.GetPlayerMonster(dataNew.uID));
 		Assert.Contains("txtTopDesc: Choose a monster, then tap a battle room", strOut);
-		Assert.Contains("itemLeftCard/txtName: " + BData.GetUnit(dataNew.sID).strName, strOut);
+		Assert.Contains("rtTopBoard/CardItem(Clone)/txtName: " + BData.GetUnit(dataNew.sID).strName, strOut);
 		BackToDealer();
 
 		// 전투 보상처럼 장비 카드 셋
@@ -82,7 +82,8 @@ public class ComposeTests
 		Assert.Contains("txtTopDesc: Choose monsters to compose (2/2)", strOut);
 		Assert.Contains("monsterComposeSecond/txtName: ", strOut);
 		List<long> listMaterial = new List<long>(pageDefence.obj.listComposeMon);
-		strOut = TestGame.Do("tap pageDefence OnSelectCard", "wait 3", "screen");
+		// 두 재료 카드가 모여 합성된 몬스터로 바뀜
+		strOut = TestGame.Do("tap pageDefence OnSelectCard", "wait 1.5", "screen");
 		Assert.False(pageDefence.obj.goUIChoiceMonCompose.activeSelf);
 		Assert.Equal(3, GC.current.dictMonster.Count);
 		Assert.Null(GC.GetPlayerMonster(listMaterial[0]));
@@ -90,7 +91,7 @@ public class ComposeTests
 		PlayerMonsterData dataNew = GC.GetPlayerMonster(GC.GetLong(ValueKey.eMonsterUID));
 		Assert.True(dataNew.byGrade >= 1);
 		Assert.Equal(1, GC.GetLong(ValueKey.eMonsterCompose));
-		Assert.Contains("itemLeftCard/txtName: " + BData.GetUnit(dataNew.sID).strName, strOut);
+		Assert.Contains("rtTopBoard/CardItem(Clone)/txtName: " + BData.GetUnit(dataNew.sID).strName, strOut);
 		Assert.Equal(80, (long)GC.nGold);
 		Assert.DoesNotContain("Exception", strOut);
 	}
@@ -112,12 +113,12 @@ public class ComposeTests
 		strOut = TestGame.Do("tap ScrollItemCard#0 OnClick", "tap ScrollItemCard#2 OnClick", "tap pageDefence OnSelectCard", "tap ScrollItemCard#0 OnClick", "screen");
 		Assert.Contains("btnChoiceConfirm/textChoiceConfirm: Select", strOut);
 		PlayerMonsterData dataFirst = GC.GetPlayerMonster(pageDefence.obj.listChoiceMaterial[0]);
-		strOut = TestGame.Do("tap pageDefence OnChoiceMonCompose", "wait 3", "screen");
+		strOut = TestGame.Do("tap pageDefence OnChoiceMonCompose", "wait 1.5", "screen");
 		Assert.Equal(3, GC.current.dictMonster.Count);
 		PlayerMonsterData dataNew = GC.GetPlayerMonster(GC.GetLong(ValueKey.eMonsterUID));
 		Assert.Equal(dataFirst.sID, dataNew.sID);
 		Assert.True(dataNew.nLevel > dataFirst.nLevel);
-		Assert.Contains("itemLeftCard/txtName: " + BData.GetUnit(dataNew.sID).strName, strOut);
+		Assert.Contains("rtTopBoard/CardItem(Clone)/txtName: " + BData.GetUnit(dataNew.sID).strName, strOut);
 		Assert.DoesNotContain("Exception", strOut);
 	}
 

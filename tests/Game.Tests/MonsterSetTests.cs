@@ -36,7 +36,7 @@ public class MonsterSetTests
 		Assert.Equal(3, CountIn(0));
 
 		// 배치된 몬스터를 누르면 빠짐, 그리고 두 방에 하나씩
-		TestGame.Do("tap PopupMsg ClickYes", "tap Unit#1 OnMouseUpAsButton");
+		TestGame.Do("tap PopupMsg ClickYes", "wait 0.1", "tap Unit#1 OnMouseUpAsButton");
 		Assert.Equal(2, CountIn(5));
 		Assert.Equal(4, CountIn(0));
 		TestGame.Do("tap ScrollItemPlayerMonster#0 SetBattleDisposition", "tap Area#0 OnMouseUpAsButton",
@@ -46,7 +46,7 @@ public class MonsterSetTests
 
 		strOut = TestGame.Do("tap pageDefence SaveMonsterBatch false", "screen");
 		Assert.Contains("PopupMsg(Clone)/textMsg: Some monsters are not placed. Finish anyway?", strOut);
-		TestGame.Do("tap PopupMsg ClickNo", "tap pageDefence OnClickAutoBatch");
+		TestGame.Do("tap PopupMsg ClickNo", "wait 0.1", "tap pageDefence OnClickAutoBatch");
 		Assert.Equal(3, CountIn(1));
 		Assert.Equal(0, CountIn(0));
 

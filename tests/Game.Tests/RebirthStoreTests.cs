@@ -11,6 +11,7 @@ public class RebirthStoreTests
 		TestGame.Boot();
 		TestGame.Do("touch", "wait 3");
 		GC.nUserRebirthLv = nUserRebirthLv;
+		GC.SetLong(ValueKey.eRandomRebirthStoreKey, 100000);
 		return TestGame.Do("tap pageTitle OnShowDavilShop", "screen");
 	}
 

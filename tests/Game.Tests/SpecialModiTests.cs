@@ -30,7 +30,7 @@ public class SpecialModiTests
 		Assert.Contains("PopupMsg(Clone)/textMsg: Not enough materials", strOut);
 
 		// 지도에서 재료 방을 고르고, 고른 재료는 그 항목을 눌러 되돌림
-		TestGame.Do("tap PopupMsg ClickYes", "tap Area#0 OnMouseUpAsButton", "tap Area#4 OnMouseUpAsButton", "tap ScrollItemRoomSpecialModiItem#0 OnClick");
+		TestGame.Do("tap PopupMsg ClickYes", "wait 0.1", "tap Area#0 OnMouseUpAsButton", "tap Area#4 OnMouseUpAsButton", "tap ScrollItemRoomSpecialModiItem#0 OnClick");
 		Assert.Equal(0, pageDefence.obj.itemSpecialModi.listMaterialItem[0].uSelectID);
 		Assert.Equal(1, pageDefence.obj.itemSpecialModi.listMaterialItem[1].uSelectID);
 		Assert.True(pageDefence.obj.dictArea[5].goBuildChk.activeSelf);
@@ -60,7 +60,7 @@ public class SpecialModiTests
 		Assert.Contains("PopupMsg(Clone)/textMsg: Not enough materials", strOut);
 
 		// 재료 카드 고블린을 고르면 고블린 카드는 빠지고, 그 재료 항목을 누르면 돌아옴
-		strOut = TestGame.Do("tap PopupMsg ClickYes", "tap ScrollItemCard#0 OnClick", "screen");
+		strOut = TestGame.Do("tap PopupMsg ClickYes", "wait 0.1", "tap ScrollItemCard#0 OnClick", "screen");
 		Assert.DoesNotContain("txtName: Goblin", strOut);
 		strOut = TestGame.Do("tap ScrollItemMonsterSpecialModiItem#0 OnClick", "screen");
 		Assert.Equal(0, pageDefence.obj.itemSpecialMonsterModi.listMaterialItem[0].uSelectID);

@@ -26,6 +26,8 @@ public static class ParticleMgr
 			list = new List<ParticleElt>();
 			dictParticle.Add(strName, list);
 		}
+		// 파괴된 이펙트는 버림
+		list.RemoveAll(elt => elt == null);
 
 		for (int i = 0; i < list.Count; i++)
 		{
