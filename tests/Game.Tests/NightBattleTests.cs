@@ -87,8 +87,10 @@ public class NightBattleTests
 	public void DemonLordFallingInBattleEndsInTheGameOverScreen()
 	{
 		NewGame();
-		// 여러 날 싸워 지친 마왕
+		// 여러 날 싸워 지친 마왕, 막아설 몬스터는 배치되지 않음
 		GC.current.fMWHP = 1;
+		foreach (CALMENO.PlayerMonsterData data in GC.current.dictMonster.Values)
+			data.uBattleArea = 0;
 		string strOut = TestGame.Do("tap ActionCard OnClick", "wait 3", "tap pageDefence ChageAttach");
 		Time.timeScale = 4;
 		strOut += WaitFor(() => UIMgr.focused is PopupGameOver);
