@@ -104,9 +104,20 @@ public static class Player
 			return;
 		}
 
+		// 이어 둔 버튼이 꺼졌거나 막혔으면, 또는 대상이 막힌 버튼이나 CanvasGroup 아래에 있으면 눌리지 않음
+		string strButton;
+		if (!Scenes.dictWired.TryGetValue(comp.GetType().Name + "." + strMethod + " " + strArg, out strButton))
+			Scenes.dictWired.TryGetValue(comp.GetType().Name + "." + strMethod, out strButton);
+		object button = strButton == null ? null : comp.GetType().GetField(strButton).GetValue(comp);
+		if (!Pressable(comp.transform) || (button != null && !Pressable(button is GameObject ? ((GameObject)button).transform : ((Component)button).transform)))
+		{
+			Console.WriteLine(strTarget + " " + strMethod + ": " + (strButton ?? strTarget) + " can't be pressed");
+			return;
+		}
+
 		for (Type t = comp.GetType(); t != null; t = t.BaseType)
 		{
-			foreach (MethodInfo mi in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			foreach (MethodInfo mi in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public))
 			{
 				object[] aryArg = mi.Name == strMethod ? Args(mi, strArg) : null;
 				if (aryArg == null)
@@ -124,6 +135,22 @@ public static class Player
 			}
 		}
 		Console.WriteLine("no " + strMethod + (strArg == null ? "()" : "(" + strArg + ")") + " on " + strTarget);
+	}
+
+	// 켜져 있고, 제 Selectable이 꺼 두지 않았고, 제 것과 위의 Selectable, CanvasGroup이 모두 누름을 받음
+	static bool Pressable(Transform trTarget)
+	{
+		Selectable selSelf = trTarget.GetComponent<Selectable>();
+		if (!trTarget.gameObject.activeInHierarchy || (selSelf != null && !selSelf.enabled))
+			return false;
+		for (Transform tr = trTarget; tr != null; tr = tr.parent)
+		{
+			Selectable sel = tr.GetComponent<Selectable>();
+			CanvasGroup cg = tr.GetComponent<CanvasGroup>();
+			if ((sel != null && !sel.interactable) || (cg != null && (!cg.interactable || !cg.blocksRaycasts)))
+				return false;
+		}
+		return true;
 	}
 
 	// 토글을 누르거나 슬라이더를 옮긴 손처럼: Type#n 번째 활성 컴포넌트의 필드에 든 Toggle의 isOn, Slider의 value를 바꿈
@@ -196,7 +223,7 @@ public static class Player
 		return aryArg;
 	}
 
-	// 맨 위 페이지와, 켜진 Text와 Slider마다 오브젝트 경로와 글 (빈 글은 빼고, 줄바꿈은 \n으로)
+	// 맨 위 페이지와, 켜진 Text와 Slider, Toggle마다 오브젝트 경로와 글 (빈 글은 빼고, 줄바꿈은 \n으로)
 	static void PrintScreen()
 	{
 		UIPage page = UIMgr.focused;
@@ -205,8 +232,9 @@ public static class Player
 		{
 			foreach (Component text in go.transform.GetComponentsInChildren<Component>(false))
 			{
-				// 슬라이더는 그 값
-				string strText = text is Text ? ((Text)text).text : text is Slider ? ((Slider)text).value.ToString(CultureInfo.InvariantCulture) : "";
+				// 슬라이더는 그 값, 토글은 켜짐
+				string strText = text is Text ? ((Text)text).text : text is Slider ? ((Slider)text).value.ToString(CultureInfo.InvariantCulture)
+					: text is Toggle ? ((Toggle)text).isOn.ToString() : "";
 				// 꺼 둔 Text(enabled = false)는 보이지 않음
 				if (strText.Length == 0 || (text is Text && !((Text)text).enabled))
 					continue;

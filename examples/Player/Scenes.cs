@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -9,6 +10,28 @@ using UnityEngine.UI;
 public static class Scenes
 {
 	public const string strFirst = "0_Start";
+
+	// 씬과 프리팹이 버튼에 이어 둔 처리 가운데 게임이 그 버튼을 끄거나 막는 것: "타입.메서드" (인자에 따라 다른 버튼이면 "타입.메서드 인자") → 그 버튼을 든 필드
+	public static Dictionary<string, string> dictWired = new Dictionary<string, string>
+	{
+		{ "pageTitle.ChangeDiff 1", "btnDiffSelectRight" },
+		{ "pageTitle.ChangeDiff -1", "goDiffSelectLeft" },
+		{ "EventDistItem.OnSelect", "btnDist" },
+		{ "pageDefence.BuyStoreItem", "btnActionStoreSelect" },
+		{ "pageDefence.InitSpecialModiRoomMake", "btnSpecialModiSelect" },
+		{ "pageDefence.InitSpecialModiMonsterMake", "btnSpecialMonsterModiSelect" },
+		{ "pageDefence.OnClickActionCardMenu", "btnTopBarActionCard" },
+		{ "pageDefence.OnClickDungeonMenu", "btnTopBarDungeon" },
+		{ "pageDefence.OnClickMonsterListMenu", "btnTopBarMonster" },
+		{ "pageDefence.OnClickQuestMenu", "btnTopBarQuest" },
+		{ "ScrollItemCard.OnClick", "btnCard" },
+		{ "ScrollItemMaseogStore.OnClick", "btn" },
+		{ "PopupRebirthStore.ItemBuy", "btnBuy" },
+		{ "PopupRebirthStore.SaveUnlockCard", "btnUnlockCardSelect" },
+		{ "PopupGameOver.GoToTitle", "btnRebirth" },
+		{ "PopupCloudData.CloudSave", "btnCloudSave" },
+		{ "PopupCloudData.CloudLoad", "btnCloudLoad" },
+	};
 
 	public static void Register()
 	{
@@ -81,6 +104,9 @@ public static class Scenes
 		Under(tree.cvTree2, tree.listActionCardD2[0]);
 		Under(tree.cvTree3, tree.listActionCardD3[0]);
 		Under(tree.cvTree4, tree.listActionCardD4[0]);
+		// 다음 날 뒤의 줄은 미리 보기만: 누를 수 없음
+		foreach (Canvas cv in new[] { tree.cvTree2, tree.cvTree3, tree.cvTree4 })
+			cv.gameObject.AddComponent<CanvasGroup>().interactable = false;
 
 		GameObject go = Off("pageDefence");
 		pageDefence page = go.AddComponent<pageDefence>();

@@ -4,22 +4,10 @@ using Xunit;
 [Collection("Game")]
 public class ActionCardTests
 {
-	// 새 게임으로 던전에 들어감. 행동 카드 나무는 판마다 무작위라, 앞으로 며칠의 카드를 주어진 종류로 채움
-	static void EnterDefence(params TaskKey[] aryKind)
-	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame");
-		for (int y = 0; y < aryKind.Length; y++)
-			for (int x = 0; x < GC.current.eTaskTree.GetLength(0); x++)
-				if (GC.current.eTaskTree[x, y] != TaskKey.eUnDeploy)
-					GC.current.eTaskTree[x, y] = aryKind[y];
-		TestGame.Do("wait 4", "tap pageDefence CloseTutorial");
-	}
-
 	[Fact]
 	public void RestHealsThirtyPercentAndTheSavedRunGoesOnFromTheTree()
 	{
-		EnterDefence(TaskKey.eDungeon);
+		TestGame.EnterDefence(TaskKey.eDungeon);
 		GC.current.fMWHP = 100;
 		string strOut = TestGame.Do("tap ActionCard#1 OnClick", "wait 2", "screen");
 		Assert.Contains("textDay: D+1", strOut);
@@ -45,7 +33,7 @@ public class ActionCardTests
 	[Fact]
 	public void RoomUpgradeListsTheRoomsGoesBackAndUpgradesThePickedOne()
 	{
-		EnterDefence(TaskKey.eDungeon);
+		TestGame.EnterDefence(TaskKey.eDungeon);
 		string strOut = TestGame.Do("tap ActionCard#1 OnClick", "wait 2", "tap ActionCard#1 OnClick", "screen");
 		Assert.Contains("txtTopDesc: Choose a room to upgrade", strOut);
 		Assert.Contains("listPlayerCardItem0/txtName: Battle Room", strOut);
@@ -65,7 +53,7 @@ public class ActionCardTests
 	[Fact]
 	public void MonsterUpgradeStrengthensThePickedMonster()
 	{
-		EnterDefence(TaskKey.eDungeon);
+		TestGame.EnterDefence(TaskKey.eDungeon);
 		string strOut = TestGame.Do("tap ActionCard#1 OnClick", "wait 2", "tap ActionCard#2 OnClick", "screen");
 		Assert.Contains("txtTopDesc: Choose a monster to upgrade", strOut);
 		Assert.Contains("listPlayerCardItem0/textMonDescR: 60\\n10\\n2", strOut);
@@ -84,7 +72,7 @@ public class ActionCardTests
 	[Fact]
 	public void EventChoicesChangeGoldAndMonstersOverTwoDays()
 	{
-		EnterDefence(TaskKey.eEvent, TaskKey.eEvent);
+		TestGame.EnterDefence(TaskKey.eEvent, TaskKey.eEvent);
 		// 날이 바뀔 때 다시 뿌리는 판의 씨앗: 첫날은 보물 상자(열면 금화), 이튿날은 떠돌이 몬스터, 전투로 바뀌지 않음
 		GC.SetInt(ValueKey.eRandomKey, 1002);
 		string strOut = TestGame.Do("tap ActionCard#1 OnClick", "wait 2", "screen");
@@ -112,7 +100,7 @@ public class ActionCardTests
 	[Fact]
 	public void TreasureGivesThePickedRelicAndShowsIt()
 	{
-		EnterDefence(TaskKey.eTreasure);
+		TestGame.EnterDefence(TaskKey.eTreasure);
 		string strOut = TestGame.Do("tap ActionCard#1 OnClick", "wait 2", "screen");
 		Assert.Equal(3, pageDefence.obj.listCardSelectItem.Count);
 		RelicKey eKey = pageDefence.obj.listCardSelectItem[0].GetComponent<ScrollItemCard>().eRelicKey;

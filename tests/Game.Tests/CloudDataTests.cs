@@ -7,9 +7,8 @@ public class CloudDataTests
 	// 새 판(릴리스, D+0)을 열고 옵션에서 타이틀로 돌아옴
 	static void NewRunBackToTitle()
 	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame", "wait 4",
-			"tap pageDefence OnClickOptionMenu", "tap pageOption GotoMain", "tap PopupMsg ClickYes", "wait 3");
+		TestGame.EnterDefence();
+		TestGame.Do("tap pageDefence OnClickOptionMenu", "tap pageOption GotoMain", "tap PopupMsg ClickYes", "wait 3");
 	}
 
 	[Fact]

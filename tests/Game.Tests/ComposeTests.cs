@@ -8,12 +8,7 @@ public class ComposeTests
 	// 새 게임으로 던전에 들어가, 첫날의 행동 카드를 모두 상인으로 채우고 가운데 카드를 고름
 	static void EnterDealer(int nGold)
 	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame");
-		for (int x = 0; x < GC.current.eTaskTree.GetLength(0); x++)
-			if (GC.current.eTaskTree[x, 0] != TaskKey.eUnDeploy)
-				GC.current.eTaskTree[x, 0] = TaskKey.eDealer;
-		TestGame.Do("wait 4", "tap pageDefence CloseTutorial");
+		TestGame.EnterDefence(TaskKey.eDealer);
 		GC.nGold = nGold;
 		TestGame.Do("tap ActionCard#1 OnClick", "wait 3");
 	}

@@ -7,12 +7,7 @@ public class DealerTests
 	// 새 게임으로 던전에 들어가, 첫날의 행동 카드를 모두 그 일로 채우고 가운데 카드를 고름
 	static string EnterTask(TaskKey eTask, int nGold)
 	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame");
-		for (int x = 0; x < GC.current.eTaskTree.GetLength(0); x++)
-			if (GC.current.eTaskTree[x, 0] != TaskKey.eUnDeploy)
-				GC.current.eTaskTree[x, 0] = eTask;
-		TestGame.Do("wait 4", "tap pageDefence CloseTutorial");
+		TestGame.EnterDefence(eTask);
 		GC.nGold = nGold;
 		return TestGame.Do("tap ActionCard#1 OnClick", "wait 3", "screen");
 	}

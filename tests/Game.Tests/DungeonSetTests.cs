@@ -7,9 +7,7 @@ public class DungeonSetTests
 	[Fact]
 	public void WaitingRoomsAreBuiltUpgradedChangedAndSkippedOnTheMap()
 	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame", "wait 4",
-			"tap pageDefence CloseTutorial");
+		TestGame.EnterDefence();
 		// 카드로 얻은 방 넷이 기다림 (Area#0은 빈 칸 1, Area#4는 전투방 5)
 		Assert.Equal(RoomKey.eNone, GC.GetPlayerAreaData(1).eRoomID);
 		Assert.Equal(RoomKey.eBattle, GC.GetPlayerAreaData(5).eRoomID);

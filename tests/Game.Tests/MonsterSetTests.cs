@@ -13,9 +13,7 @@ public class MonsterSetTests
 	[Fact]
 	public void MonstersArePlacedRemovedAutoPlacedAndKeptWithinEachRoomsCapacity()
 	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame", "wait 4",
-			"tap pageDefence CloseTutorial");
+		TestGame.EnterDefence();
 		// 전투방(5)에 셋이 차 있고, 빈 칸 1에 투기장, 미배치 몬스터 셋
 		GC.CreateNewPlayerRoom(1, GC.GetNewPlayerRoom(RoomKey.eArena, 0, 0));
 		GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(101), false);

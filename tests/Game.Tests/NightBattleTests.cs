@@ -6,13 +6,6 @@ using Xunit;
 [Collection("Game")]
 public class NightBattleTests
 {
-	// 새 게임: 첫날의 행동 카드는 모두 전투
-	static void NewGame()
-	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle OnDiffSelect", "tap pageTitle OnNewGame", "wait 5");
-	}
-
 	// 조건이 설 때까지 (최대 nMax초) 기다림
 	static string WaitFor(Func<bool> cond, int nMax = 40)
 	{
@@ -32,7 +25,7 @@ public class NightBattleTests
 	[Fact]
 	public void BattleWonWithAPowerOnAHeroGivesResultRewardsAndTheNextDay()
 	{
-		NewGame();
+		TestGame.EnterDefence();
 		string strOut = TestGame.Do("tap ActionCard OnClick", "wait 3", "screen");
 		Assert.Equal(UIActionType.eBattle, GC.eDungeonUIType);
 		Assert.Contains("listPower0/textMana: 2", strOut);
@@ -86,7 +79,7 @@ public class NightBattleTests
 	[Fact]
 	public void DemonLordFallingInBattleEndsInTheGameOverScreen()
 	{
-		NewGame();
+		TestGame.EnterDefence();
 		// 여러 날 싸워 지친 마왕, 막아설 몬스터는 배치되지 않음
 		GC.current.fMWHP = 1;
 		foreach (CALMENO.PlayerMonsterData data in GC.current.dictMonster.Values)

@@ -7,9 +7,7 @@ public class SpecialModiTests
 	// 새 게임으로 던전에 들어가 상인 가게를 엶
 	static void EnterDealer()
 	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame", "wait 4",
-			"tap pageDefence CloseTutorial");
+		TestGame.EnterDefence();
 		pageDefence.obj.InitStoreList();
 		pageDefence.obj.SettingUI(UIActionType.eActionDealer);
 	}

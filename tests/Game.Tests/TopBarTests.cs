@@ -5,18 +5,10 @@ using Xunit;
 [Collection("Game")]
 public class TopBarTests
 {
-	// 새 게임으로 던전에 들어가 첫 튜토리얼을 닫음
-	static string EnterDefence()
-	{
-		TestGame.Boot();
-		return TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame", "wait 4",
-			"tap pageDefence CloseTutorial");
-	}
-
 	[Fact]
 	public void TopBarViewsOpenOverThePanelAndRollBack()
 	{
-		EnterDefence();
+		TestGame.EnterDefence();
 		pageDefence.obj.SettingUI(UIActionType.eActionEvent);
 		string strOut = TestGame.Do("screen");
 		Assert.Contains("textQuestCnt: " + BData.dictQuest.Count, strOut);
@@ -62,7 +54,7 @@ public class TopBarTests
 	[Fact]
 	public void PopupsFromTheDefenceScreenShowTheirEntriesAndClose()
 	{
-		EnterDefence();
+		TestGame.EnterDefence();
 		GC.AddRelic(RelicKey.eApple);
 
 		string strOut = TestGame.Do("tap pageDefence OnClickNightMenu PopupQuest", "wait 1", "screen");
@@ -95,7 +87,7 @@ public class TopBarTests
 	[Fact]
 	public void RelicTooltipShowsItsDescriptionAndATapElsewhereClosesIt()
 	{
-		EnterDefence();
+		TestGame.EnterDefence();
 		GC.AddRelic(RelicKey.eApple);
 		TestGame.Do("tap pageDefence OnClickNightMenu PopupRelicInven", "wait 1");
 
@@ -113,7 +105,7 @@ public class TopBarTests
 	[Fact]
 	public void TutorialPagesForwardAndBackClosesAndShowsOncePerPanel()
 	{
-		string strOut = EnterDefence();
+		string strOut = TestGame.EnterDefence();
 		Assert.Equal(1, PlayerPrefs.GetInt("TutorialActionCard", 0));
 
 		strOut = TestGame.Do("tap pageDefence ClickTutorialButton", "screen");
