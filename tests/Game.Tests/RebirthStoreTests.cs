@@ -23,6 +23,8 @@ public class RebirthStoreTests
 		Assert.Equal(3, PopupRebirthStore.single.listSelectCard.FindAll(item => item.gameObject.activeSelf).Count);
 		int nCard = PopupRebirthStore.single.listSelectCard[0].data.eKey == eSkip ? 1 : 0;
 		ValueKey eKey = PopupRebirthStore.single.listSelectCard[nCard].data.eKey;
+		// 카드는 제 이름으로 그려짐
+		Assert.Equal(GC.GetRebirthStoreName(eKey), PopupRebirthStore.single.listSelectCard[nCard].itemCard.txtName.text);
 		strOut = TestGame.Do("tap ScrollItemRebirthStore#" + nCard + " OnClick", "tap PopupRebirthStore SaveUnlockCard", "screen");
 		Assert.Contains(GC.GetRebirthStoreName(eKey) + " unlocked!", strOut);
 		Assert.DoesNotContain("goUnlockCardSelect", strOut);
@@ -42,9 +44,13 @@ public class RebirthStoreTests
 		strOut = TestGame.Do("tap PopupRebirthStore ShowPackDetail ScrollItemMaseogStore", "screen");
 		Assert.Contains("goPackDetail/textDetailTitle: Maseog Pack", strOut);
 		Assert.Contains("itemCard/txtName: Astrologer", strOut);
+		Assert.Contains("itemCard/txtName: Chosen Compose", strOut);
 		Assert.DoesNotContain("goPackDetail", TestGame.Do("tap PopupRebirthStore OnDetailClose", "screen"));
 
-		ValueKey eFirst = BuyPackAndUnlock(ValueKey.eNone);
+		// 이 씨앗의 첫 꾸러미는 마왕 경험치, 골라서 합성, 몬스터 계승: 골라서 합성을 해금
+		ValueKey eFirst = BuyPackAndUnlock(ValueKey.eMWBonusExp1001);
+		Assert.Equal(ValueKey.eChoiceComposeMode, eFirst);
+		Assert.True(GC.CheckBuyRebirthStoreItem(ValueKey.eChoiceComposeMode));
 		ValueKey eSecond = BuyPackAndUnlock(eFirst);
 		Assert.NotEqual(eFirst, eSecond);
 		Assert.Equal(1, GC.GetRebirthStoreTotalBuyCnt(eFirst));
