@@ -94,4 +94,28 @@ public class NightBattleTests
 		Assert.Contains("textMawangHP: 0/300", strOut);
 		Assert.DoesNotContain("Exception", strOut);
 	}
+
+	[Fact]
+	public void ARestAfterTheDemonLordLevelledUpHealsUpToHisNewMaxHP()
+	{
+		// 첫날은 전투, 이튿날은 던전. 마왕은 다음 레벨 바로 앞
+		TestGame.EnterDefence(TaskKey.eGeneralBattle, TaskKey.eDungeon);
+		PlayerMonsterData dataMW = GC.current.dataMW;
+		dataMW.nExp = GC.CalcNeedExpMonster(dataMW.nLevel, dataMW.byGrade) - 1;
+		int nLevel = dataMW.nLevel;
+		string strOut = TestGame.Do("tap ActionCard#1 OnClick", "wait 3", "tap pageDefence ChageAttach");
+		Time.timeScale = 4;
+		strOut += WaitFor(() => GC.eDungeonUIType == UIActionType.eBattleResult);
+		Time.timeScale = 1;
+		strOut += TestGame.Do("wait 1", "tap pageDefence ViewBattleResult", "tap ScrollItemCard OnClick", "tap ScrollItemCard OnClick", "wait 1",
+			"tap pageDefence SkipCardSelect", "tap PopupMsg ClickYes", "tap pageDefence NextDay", "wait 3");
+		Assert.True(dataMW.nLevel > nLevel);
+		float fMax = GC.statMW.fCalcHP;
+		GC.current.fMWHP = fMax - 60;
+
+		strOut += TestGame.Do("tap ActionCard#1 OnClick", "wait 2", "tap ActionCard#0 OnClick", "tap PopupMsg ClickYes", "wait 3", "screen");
+		Assert.Contains("textMawangHP: " + fMax.ToString("N0") + "/" + fMax.ToString("N0"), strOut);
+		Assert.Equal(fMax, (float)GC.current.fMWHP);
+		Assert.DoesNotContain("Exception", strOut);
+	}
 }

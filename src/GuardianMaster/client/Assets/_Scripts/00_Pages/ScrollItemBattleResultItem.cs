@@ -50,6 +50,7 @@ public class ScrollItemBattleResultItem : MonoBehaviour
             }
 
             GC.CompleteQuest(QuestType.eMWLv);
+            pageDefence.obj.MWUnit.RefreshStat();   // 오른 레벨의 능력치를 전투 유닛에도
         }
 
         this.nCalcLevel = data.nLevel;
