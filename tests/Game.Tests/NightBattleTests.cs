@@ -1,4 +1,3 @@
-using System;
 using CALMENO;
 using UnityEngine;
 using Xunit;
@@ -6,15 +5,6 @@ using Xunit;
 [Collection("Game")]
 public class NightBattleTests
 {
-	// 조건이 설 때까지 (최대 nMax초) 기다림
-	static string WaitFor(Func<bool> cond, int nMax = 40)
-	{
-		string strOut = "";
-		for (int i = 0; i < nMax && !cond(); ++i)
-			strOut += TestGame.Do("wait 1");
-		return strOut;
-	}
-
 	// tap Hero가 누르는 용사: 켜진 첫 용사
 	static Hero FirstHero()
 	{
@@ -38,7 +28,7 @@ public class NightBattleTests
 		Assert.Equal(fMana, GC.fMana);
 
 		// 던전 안의 용사를 눌러 채찍질
-		WaitFor(() => GC.fMana >= 2 && FirstHero() != null && FirstHero().nowArea != null);
+		TestGame.WaitFor(() => GC.fMana >= 2 && FirstHero() != null && FirstHero().nowArea != null);
 		Hero hero = FirstHero();
 		float fHP = hero.fCurrentHP;
 		fMana = GC.fMana;
@@ -51,7 +41,7 @@ public class NightBattleTests
 		strOut = TestGame.Do("tap pageDefence ChageAttach", "screen");
 		Assert.Contains("goUIBattle/AttachTxt: x2", strOut);
 		Time.timeScale = 4;
-		strOut += WaitFor(() => GC.eDungeonUIType == UIActionType.eBattleResult);
+		strOut += TestGame.WaitFor(() => GC.eDungeonUIType == UIActionType.eBattleResult);
 		strOut += TestGame.Do("wait 1", "screen");
 		Assert.Contains("txtBattleResultTitle: - Battle Result -", strOut);
 		Assert.Contains("listBattleResultItem0/textTitle: Monster", strOut);
@@ -86,7 +76,7 @@ public class NightBattleTests
 			data.uBattleArea = 0;
 		string strOut = TestGame.Do("tap ActionCard OnClick", "wait 3", "tap pageDefence ChageAttach");
 		Time.timeScale = 4;
-		strOut += WaitFor(() => UIMgr.focused is PopupGameOver);
+		strOut += TestGame.WaitFor(() => UIMgr.focused is PopupGameOver);
 		strOut += TestGame.Do("screen");
 		Assert.Equal(0f, (float)GC.current.fMWHP);
 		Assert.True(pageDefence.obj.MWUnit.isDead);
@@ -105,7 +95,7 @@ public class NightBattleTests
 		int nLevel = dataMW.nLevel;
 		string strOut = TestGame.Do("tap ActionCard#1 OnClick", "wait 3", "tap pageDefence ChageAttach");
 		Time.timeScale = 4;
-		strOut += WaitFor(() => GC.eDungeonUIType == UIActionType.eBattleResult);
+		strOut += TestGame.WaitFor(() => GC.eDungeonUIType == UIActionType.eBattleResult);
 		Time.timeScale = 1;
 		strOut += TestGame.Do("wait 1", "tap pageDefence ViewBattleResult", "tap ScrollItemCard OnClick", "tap ScrollItemCard OnClick", "wait 1",
 			"tap pageDefence SkipCardSelect", "tap PopupMsg ClickYes", "tap pageDefence NextDay", "wait 3");

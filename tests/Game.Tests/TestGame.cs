@@ -26,6 +26,15 @@ public static class TestGame
 		return strOut + Do("wait 4", "tap pageDefence CloseTutorial");
 	}
 
+	// 조건이 설 때까지 (최대 nMax초) 기다림
+	public static string WaitFor(System.Func<bool> cond, int nMax = 40)
+	{
+		string strOut = "";
+		for (int i = 0; i < nMax && !cond(); ++i)
+			strOut += Do("wait 1");
+		return strOut;
+	}
+
 	// 명령 여러 줄을 차례로
 	public static string Do(params string[] aryCommand)
 	{

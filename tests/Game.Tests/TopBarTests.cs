@@ -52,6 +52,28 @@ public class TopBarTests
 	}
 
 	[Fact]
+	public void ActionCardMenuOverTheBattleRewardShowsTheNextDaysCards()
+	{
+		// 첫날은 전투, 이튿날은 보물: 전투는 씬을 새로 띄워 치름
+		TestGame.EnterDefence(TaskKey.eGeneralBattle, TaskKey.eTreasure);
+		TestGame.Do("tap ActionCard#1 OnClick", "wait 3", "tap pageDefence ChageAttach");
+		Time.timeScale = 4;
+		TestGame.WaitFor(() => GC.eDungeonUIType == UIActionType.eBattleResult);
+		Time.timeScale = 1;
+		string strOut = TestGame.Do("wait 1", "tap pageDefence ViewBattleResult", "tap pageDefence OnClickActionCardMenu", "tap ActionCard OnClick", "screen");
+		Assert.Contains("cvTree1/listActionCardD10/txtActionName: Treasure", strOut);
+		Assert.Contains("topMenuRollbackButton/txtBack: Back", strOut);
+		Assert.Equal(1, GC.nDay);
+		Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+
+		strOut = TestGame.Do("tap pageDefence RollbackUI", "screen");
+		Assert.Equal(UIActionType.eBattleReward, GC.eDungeonUIType);
+		Assert.True(pageDefence.obj.goUIBattleReward.activeSelf);
+		Assert.DoesNotContain("txtActionName", strOut);
+		Assert.DoesNotContain("Exception", strOut);
+	}
+
+	[Fact]
 	public void PopupsFromTheDefenceScreenShowTheirEntriesAndClose()
 	{
 		TestGame.EnterDefence();

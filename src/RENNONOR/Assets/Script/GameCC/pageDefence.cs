@@ -906,6 +906,7 @@ public partial class pageDefence : UIMgr
 
         if (!bUIActiveSave) BackupUI();
         bTopActionCardMenu = true;
+        actionTreeCanvas.InitActionTree();   //판의 지금 자리에서 다음 날 카드부터
         SettingUI(CALMENO.UIActionType.eActionCardTree);
     }
 
