@@ -10,7 +10,8 @@ public class BossBattleTests
 	{
 		TestGame.Boot();
 		TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "tap pageTitle OnDiffSelect", "tap pageTitle OnNewGame");
-		// 나무의 끝(대군 전날)까지 걸어와 그동안 자란 마왕
+		// 대군 둘을 물리치고 셋째 나무의 끝(대군 전날)까지 걸어와 그동안 자란 마왕
+		GC.nBossBattle = 2;
 		GC.SetTaskTreePoint(5, 18);
 		GC.current.dataMW.nLevel = 40;
 		GC.current.fMWHP = GC.statMW.fCalcHP;
@@ -19,11 +20,11 @@ public class BossBattleTests
 
 		strOut = TestGame.Do("tap ActionCard OnClick", "wait 3", "screen");
 		Assert.Equal(TaskKey.eBossBattle, pageDefence.obj.eBattleKind);
-		Assert.Contains("txtGoddess: Goddess's Wind: everyone moves 30 % faster\\nGoddess's Venom: monsters start with <color='orange'>Poison</color> 3", strOut);
+		Assert.Contains("txtGoddess: Goddess's Wind: everyone moves 70 % faster\\nGoddess's Venom: monsters start with <color='orange'>Poison</color> 7", strOut);
 		Assert.Contains("BossAlertBox/txtAlertMsg: The heroes' leader appears!", strOut);
-		Assert.Equal(0.3f, pageDefence.obj.GetGoddessValue01(GoddessType.eGoddessSpeed));
-		Assert.Equal(3, pageDefence.obj.GetGoddessValue01ToInt(GoddessType.eGoddessPoison));
-		Assert.Contains(pageDefence.obj.listAllUnit, unit => unit.isBoss && unit.sUnitID == BData.GetBossBattleData(0).sBossID);
+		Assert.Equal(0.7f, pageDefence.obj.GetGoddessValue01(GoddessType.eGoddessSpeed));
+		Assert.Equal(7, pageDefence.obj.GetGoddessValue01ToInt(GoddessType.eGoddessPoison));
+		Assert.Contains(pageDefence.obj.listAllUnit, unit => unit.isBoss && unit.sUnitID == BData.GetBossBattleData(2).sBossID);
 
 		TestGame.Do("tap pageDefence ChageAttach");
 		Time.timeScale = 4;
@@ -37,7 +38,7 @@ public class BossBattleTests
 		strOut = TestGame.Do("tap pageDefence NextDay", "screen");
 		Assert.Contains("PopupMsg(Clone)/textMsg: Some rewards are unclaimed. Go on to the next day?", strOut);
 		strOut = TestGame.Do("tap PopupMsg ClickYes", "wait 4", "screen");
-		Assert.Equal(1, GC.nBossBattle);
+		Assert.Equal(3, GC.nBossBattle);
 		Assert.Equal(-1, GC.nNowTaskTreeY);
 		Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
 		Assert.Contains("page: pageDefence", strOut);
