@@ -71,14 +71,6 @@ public class PopupQuest : UIPage
         }
     }
 
-    protected override void Update()
-    {
-        base.Update();
-
-        if (Input.GetKeyDown(KeyCode.Escape) && UIMgr.focused == this)
-            OnClose();
-    }
-
     #region Callback Func
     public void OnClose()
     {

@@ -33,10 +33,10 @@ namespace UnityEngine
 		static List<KeyCode> listKeyNext = new List<KeyCode>();
 		static List<int> listDownNext = new List<int>();
 		static List<int> listUpNext = new List<int>();
-		static List<Touch> listTouchNext = new List<Touch>();
 		static List<KeyCode> listKey = new List<KeyCode>();
 		static List<int> listDown = new List<int>();
 		static List<int> listUp = new List<int>();
+		// 손가락 터치는 넣지 않음: 플레이어의 touch는 마우스 버튼
 		static List<Touch> listTouch = new List<Touch>();
 
 		public static void SetKeyDown(KeyCode key)
@@ -52,12 +52,6 @@ namespace UnityEngine
 		public static void SetMouseButtonUp(int button)
 		{
 			listUpNext.Add(button);
-		}
-
-		public static void SetTouch(int nFingerId)
-		{
-			listTouchNext.Clear();
-			listTouchNext.Add(new Touch { fingerId = nFingerId });
 		}
 
 		public static bool GetKeyDown(KeyCode key)
@@ -90,7 +84,6 @@ namespace UnityEngine
 			Swap(ref listKey, ref listKeyNext);
 			Swap(ref listDown, ref listDownNext);
 			Swap(ref listUp, ref listUpNext);
-			Swap(ref listTouch, ref listTouchNext);
 		}
 
 		internal static void EndFrame()
@@ -98,7 +91,6 @@ namespace UnityEngine
 			listKey.Clear();
 			listDown.Clear();
 			listUp.Clear();
-			listTouch.Clear();
 		}
 
 		static void Swap<T>(ref List<T> listNow, ref List<T> listNext)
@@ -136,13 +128,6 @@ namespace UnityEngine
 		{
 			get { return true; }
 		}
-
-		public float progress
-		{
-			get { return 1f; }
-		}
-
-		public bool allowSceneActivation = true;
 	}
 }
 

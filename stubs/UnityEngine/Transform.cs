@@ -23,16 +23,6 @@ namespace UnityEngine
 			get { return trParent; }
 		}
 
-		public int childCount
-		{
-			get { return listChild.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return listChild[index];
-		}
-
 		public void SetParent(Transform p)
 		{
 			SetParent(p, true);

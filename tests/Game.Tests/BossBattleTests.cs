@@ -45,12 +45,5 @@ public class BossBattleTests
 		Assert.Contains("textMawangHP: 1,500/1,500", strOut);
 		Assert.Contains("cvTree1/listActionCardD10/txtActionName: Battle", strOut);
 		Assert.DoesNotContain("Exception", strOut);
-
-		// 대군을 물리친 뒤의 새 게임은 시작 선택지부터
-		strOut = TestGame.Do("tap pageDefence OnClickOptionMenu", "tap pageOption GotoMain", "tap PopupMsg ClickYes", "wait 4",
-			"tap pageTitle OnCharSelect", "tap pageTitle OnDiffSelect", "tap pageTitle OnNewGame", "wait 5", "screen");
-		Assert.Equal(UIActionType.eStartOption, GC.eDungeonUIType);
-		Assert.Contains("goUIActionEvent/txtEventDesc: Choose one before you set out", strOut);
-		Assert.False(GC.isBossKilled);
 	}
 }

@@ -84,5 +84,16 @@ public class NewGameTests
 		Assert.Equal(5, GC.current.dictMonster.Count);
 		Assert.Single(GC.current.listSuccMonster);
 		Assert.Equal(RoomKey.eBattle, Assert.Single(GC.current.listSuccRoom).eRoomID);
+
+		// 이어받은 방은 건설을, 몬스터는 그다음 배치를 기다림
+		PlayerMonsterData dataSucc = GC.current.listSuccMonster[0];
+		strOut = TestGame.Do("tap PopupSuccessionMsg OnClick", "wait 1", "screen");
+		Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
+		Assert.Contains("itemLeftCard/txtName: Battle Room", strOut);
+		strOut = TestGame.Do("tap pageDefence SkipBuild", "tap PopupMsg ClickYes", "wait 1", "screen");
+		Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+		Assert.Same(dataSucc, GC.current.dictMonster[dataSucc.uID]);
+		Assert.Contains(pageDefence.obj.listUnLocationMonstersAddBattleStat, m => m.data == dataSucc);
+		Assert.DoesNotContain("Exception", strOut);
 	}
 }

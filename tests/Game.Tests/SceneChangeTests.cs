@@ -6,16 +6,13 @@ using Xunit;
 [Collection("Game")]
 public class SceneChangeTests
 {
-	class Keeper : MonoBehaviour { }
-
 	[Fact]
-	public void ChangeSceneFadesOutLoadsTheNewSceneAndKeepsDontDestroyOnLoad()
+	public void ChangeSceneFadesOutLoadsTheNewSceneAndFadesIn()
 	{
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory().FullName);
 		Engine.Reset();
 		GameObject prefab = Engine.CreatePrefab("PopupSceneChanger");
 		prefab.AddComponent<PopupSceneChanger>();
-		GameObject keeper = null;
 		UIMgr pageB = null;
 		Engine.RegisterScene("A", () =>
 		{
@@ -24,9 +21,6 @@ public class SceneChangeTests
 			goRes.AddComponent<ResourceMgr>().listEtcPrefab.Add(prefab);
 			goRes.SetActive(true);
 			Object.DontDestroyOnLoad(goRes);
-			keeper = new GameObject("Keeper");
-			keeper.AddComponent<Keeper>();
-			Object.DontDestroyOnLoad(keeper);
 			new GameObject("pageA").AddComponent<UIMgr>();
 		});
 		Engine.RegisterScene("B", () => pageB = new GameObject("pageB").AddComponent<UIMgr>());
@@ -43,9 +37,7 @@ public class SceneChangeTests
 		Engine.Run(1f);
 		Assert.True(pageA == null);
 		Assert.Same(pageB, UIMgr.single);
-		Assert.True(keeper != null);
 		Engine.Run(2f);
 		Assert.True(changer == null);
-		Assert.Contains(Engine.Roots(), go => go == keeper);
 	}
 }

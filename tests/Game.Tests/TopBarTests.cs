@@ -85,8 +85,6 @@ public class TopBarTests
 		Assert.Contains("textDesc: Build traps", strOut);
 		TestGame.Do("tap PopupQuest OnClose");
 		Assert.Same(pageDefence.obj, UIMgr.focused);
-		TestGame.Do("tap pageDefence OnClickNightMenu PopupQuest", "wait 1", "key Escape");
-		Assert.Same(pageDefence.obj, UIMgr.focused);
 
 		strOut = TestGame.Do("tap pageDefence OnClickNightMenu PopupRelicInven", "wait 1", "screen");
 		Assert.Contains("page: popupRelicInven", strOut);
@@ -97,10 +95,7 @@ public class TopBarTests
 		strOut = TestGame.Do("tap pageDefence OnClickNightMenu PopupRecipe", "wait 1", "screen");
 		Assert.Contains("page: PopupRecipe", strOut);
 		Assert.Contains("listMonsterRecipeItem0/textName:", strOut);
-		TestGame.Do("key Escape");
-		Assert.Same(pageDefence.obj, UIMgr.focused);
-		TestGame.Do("tap pageDefence OnClickNightMenu PopupRecipe", "wait 1", "tap PopupRecipe OnClose");
-		strOut += TestGame.Do("wait 1", "screen");
+		strOut += TestGame.Do("tap PopupRecipe OnClose", "wait 1", "screen");
 		Assert.Same(pageDefence.obj, UIMgr.focused);
 		Assert.DoesNotContain("PopupRecipe", strOut.Substring(strOut.LastIndexOf("page:")));
 		Assert.DoesNotContain("Exception", strOut);
@@ -145,34 +140,5 @@ public class TopBarTests
 		pageDefence.obj.SettingUI(UIActionType.eActionCardTree);
 		Assert.False(pageDefence.obj.goTutorial.activeSelf);
 		Assert.True(pageDefence.obj.goTutorialButton.activeSelf);
-	}
-
-	[Fact]
-	public void CarriedOverMonsterReachesTheMonsterSet()
-	{
-		TestGame.Boot();
-		TestGame.Do("touch", "wait 3");
-		GC.BuyRebirthStore(ValueKey.eRebirthPack1, 1);
-		GC.UnlockRebirthStoreItem(ValueKey.eRebirthPack1, ValueKey.eSuccessionMon);
-		TestGame.Do("tap pageTitle OnCharSelect", "tap pageTitle InitSuccession", "tap pageTitle OnNewGame", "wait 4",
-			"tap pageDefence OnClickOptionMenu", "tap pageOption GotoMain", "tap PopupMsg ClickYes", "wait 4");
-
-		string strOut = TestGame.Do("tap pageTitle OnCharSelect", "tap pageTitle InitSuccession",
-			"tap pageTitle SelectSuccMon ScrollItemSuccPlayerMon#0", "tap pageTitle InitRoomSuccession", "tap pageTitle OnNewGame", "wait 4", "screen");
-		Assert.Single(GC.current.listSuccMonster);
-		PlayerMonsterData dataSucc = GC.current.listSuccMonster[0];
-		Assert.Contains("page: PopupSuccessionMsg", strOut);
-		Assert.Contains("goMon/textMonTitle: Monster Succession", strOut);
-		Assert.DoesNotContain("textRoomTitle", strOut);
-		ScrollItemPlayerMonster item = ((PopupSuccessionMsg)UIMgr.focused).listSuccMonster[0];
-		Assert.True(item.gameObject.activeInHierarchy);
-		Assert.Same(dataSucc, item.data);
-
-		strOut = TestGame.Do("tap PopupSuccessionMsg OnClick", "wait 1", "screen");
-		Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
-		Assert.Same(dataSucc, GC.current.dictMonster[dataSucc.uID]);
-		Assert.Contains(pageDefence.obj.listUnLocationMonstersAddBattleStat, m => m.data == dataSucc);
-		Assert.Contains("goUIMonsterSet", strOut);
-		Assert.DoesNotContain("Exception", strOut);
 	}
 }

@@ -6,28 +6,25 @@ using UnityEngine.UI;
 [RequireComponent(typeof(GraphicRaycaster))]
 public class UIPage : MonoBehaviour
 {
-	public bool registered = false;
-	public Canvas canvas;
+    public bool registered = false;
+    public Canvas canvas;
 
-	protected virtual void Awake()
-	{
-		canvas = GetComponent<Canvas>();
-	}
+    protected virtual void Awake()
+    {
+        canvas = GetComponent<Canvas>();
+    }
 
-	protected virtual void Start()
-	{
-		// AddPage를 거치지 않고 씬에 놓인 페이지는 여기서 등록
-		if (!registered)
-			UIMgr.Register(this);
-	}
+    protected virtual void Start()
+    {
+    }
 
-	// 뒤로가기 처리는 각 페이지가 맡음
-	protected virtual void Update()
-	{
-	}
+    // 뒤로가기 처리는 각 페이지가 맡음
+    protected virtual void Update()
+    {
+    }
 
-	// 위의 페이지가 닫혀 다시 맨위가 되었을 때
-	public virtual void Focused()
-	{
-	}
+    // 위의 페이지가 닫혀 다시 맨위가 되었을 때
+    public virtual void Focused()
+    {
+    }
 }

@@ -381,14 +381,6 @@ public class PopupRecipe : UIPage
         return false;
     }
 
-    protected override void Update()
-    {
-        base.Update();
-
-        if (Input.GetKeyDown(KeyCode.Escape) && UIMgr.focused == this)
-            OnClose();
-    }
-
     public void OnClose()
     {
         UIMgr.RemoveTop();
