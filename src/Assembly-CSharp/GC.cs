@@ -1769,10 +1769,8 @@ public class GC: MonoBehaviour {
                 statTemp.fCalcHP += (float)GetFloat(ValueKey.eMonsterHP);
                 statTemp.fCalcHP *= 1f + (float)GetFloat(ValueKey.eMonsterHPRate);
                 statTemp.fCalcAtk += (float)GetFloat(ValueKey.eMonsterATK);
-				statTemp.fCalcAtk += fUnitBonusAtk;
                 statTemp.fCalcAtk *= 1f + (float)GetFloat(ValueKey.eMonsterATKRate);
                 statTemp.fCalcDef += (float)GetFloat(ValueKey.eMonsterDEF);
-				statTemp.fCalcDef += fUnitBonusDef;
                 statTemp.fCalcDef *= 1f + (float)GetFloat(ValueKey.eMonsterDEFRate);
             }
 
@@ -2155,7 +2153,7 @@ public class GC: MonoBehaviour {
         RelicKey eRelic = eRandomRelic;
 
         if (eRelic != RelicKey.eNone)
-            pageDefence.obj.GetRelic(eRandomRelic);
+            pageDefence.obj.GetRelic(eRelic);
     }
 
     public static RelicKey eRandomRelic
@@ -2794,9 +2792,6 @@ public class GC: MonoBehaviour {
         string strTemp = string.Empty;
         float fDmg = GetPowerDmg(eID, fAtk);
 
-        if (CheckRelic(RelicKey.eWhipPlus))
-            fDmg *= 2f;
-        
         if(bContainName)
         {
             strTemp += "<color='orange'>" + BData.GetStrings("UI0124") + " : " + data.strName + "</color> ~ ";
@@ -3298,7 +3293,7 @@ public class GC: MonoBehaviour {
         GC.nGold -= GC.GetStorePrice(ActionStoreKey.eRoomModi);
         AddInt(ValueKey.eStoreBuyRoomModi, 1);
 
-        PlayerAreaData newTemp = GC.GetNewPlayerRoom(eMain);
+        PlayerAreaData newTemp = GC.GetNewPlayerRoom(eMain, 0);
         newTemp.nExp = nTotalExp;
 
         GC.AutoLevelUpRoom(newTemp);
@@ -3354,7 +3349,7 @@ public class GC: MonoBehaviour {
                 listSkills.Add(listSkilTemps[GetRandom(0, listSkilTemps.Count)]);
         }
 
-        PlayerMonsterData newTemp = GetNewPlayerMonsterData(sMain, 0, -1, listSkills);
+        PlayerMonsterData newTemp = GetNewPlayerMonsterData(sMain, 0, -1, listSkills, 0);
         newTemp.nExp = nTotalExp;
         GC.AutoLevelUpMonster(newTemp);
 

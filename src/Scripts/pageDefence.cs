@@ -134,6 +134,10 @@ public partial class pageDefence : UIMgr
                         }
                         for (int i = 0; i < int.Parse(sCmd[1]); i++)
                         {
+                            if (listUsable.Count == 0)
+                            {
+                                break;
+                            }
                             var listRoom = BData.GetUnlockRoomByType(RoomType.eTrap);
                             var usedKey = listUsable[GC.GetRandom(0, listUsable.Count)];
                             GC.CreateNewPlayerRoom(usedKey, GC.GetNewPlayerRoom(listRoom[GC.GetRandom(0, listRoom.Count)].eRoomKey));
@@ -272,6 +276,10 @@ public partial class pageDefence : UIMgr
                     for (int i = 0; i < nCheck; i++)
                     {
                         var listPlayerMonster = new List<PlayerMonsterData>(GC.current.dictMonster.Values);
+                        if (listPlayerMonster.Count == 0)
+                        {
+                            break;
+                        }
                         var selected = GC.GetPlayerMonster(listPlayerMonster[GC.GetRandom(0, listPlayerMonster.Count)].uID);
                         GC.ChangePlayerMonster(selected, listUnit[GC.GetRandom(0, listUnit.Count)].sID);
                     }
@@ -286,6 +294,10 @@ public partial class pageDefence : UIMgr
                     for (int i = 0; i < nCheck; i++)
                     {
                         var listMonster = new List<PlayerMonsterData>(GC.current.dictMonster.Values);
+                        if (listMonster.Count == 0)
+                        {
+                            break;
+                        }
                         GC.RemovePlayerMonster(listMonster[GC.GetRandom(0, listMonster.Count)].uID);
                     }
                     RefreshBatchMonster();

@@ -247,7 +247,7 @@ public class ScrollItemCard : MonoBehaviour
             if (i != dataPlayerEquipment.listSkill.Count - 1)
                 textMonDescL.text += "\n";
 
-            strTooltip = "SkillKey" + dataPlayerEquipment.listSkill[i].ToString() + ",";
+            strTooltip += "SkillKey" + dataPlayerEquipment.listSkill[i].ToString() + ",";
         }
         textMonDescR.text = data.nHP.ToString("N0") + "\n" + data.nAttack.ToString("N0") + "\n" + data.nDefence.ToString("N0");
         for (int i = 0; i < dataPlayerEquipment.listSkill.Count; i++)
@@ -588,7 +588,7 @@ public class ScrollItemCard : MonoBehaviour
         eCardCmd.Equals(CardCmd.ePlayerMonsterDetail) ||
         eCardCmd.Equals(CardCmd.eEquipmentDetail))
         {
-            if (pageDefence.obj.tooltip != null)
+            if (pageDefence.obj != null && pageDefence.obj.tooltip != null)
             {
                 pageDefence.obj.tooltip.gameObject.SetActive(false);
             }

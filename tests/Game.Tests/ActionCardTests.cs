@@ -1,3 +1,4 @@
+using System.Linq;
 using CALMENO;
 using Xunit;
 
@@ -95,6 +96,20 @@ public class ActionCardTests
 		Assert.Equal(5, GC.current.dictMonster.Count);
 		Assert.Equal(new[] { EventKey.eTreasureChest, EventKey.eWanderingMonster }, GC.current.listEvent);
 		Assert.DoesNotContain("Exception", strOut);
+	}
+
+	[Fact]
+	public void RandomEventCommandsThatAskForMoreThanThereIsStopAtWhatThereIs()
+	{
+		TestGame.EnterDefence();
+		int nEmpty = GC.current.dictAreaBlueprint.Values.Count(area => area.eRoomID == RoomKey.eNone);
+		Assert.Equal(4, GC.current.dictMonster.Count);
+
+		// 빈 칸보다 많은 함정, 가진 것보다 많은 몬스터 파괴, 몬스터가 없을 때의 변신
+		pageDefence.obj.CalcActionEvent(new[] { "eRandomGainTrap," + (nEmpty + 2), "eDestroyRandMonster,5", "eChangeRandMonster,1" });
+		Assert.Equal(0, GC.current.dictAreaBlueprint.Values.Count(area => area.eRoomID == RoomKey.eNone));
+		Assert.Equal(nEmpty, GC.current.dictAreaBlueprint.Values.Count(area => area.eRoomID != RoomKey.eNone && BData.GetRoom(area.eRoomID).eRoomType == RoomType.eTrap));
+		Assert.Empty(GC.current.dictMonster);
 	}
 
 	[Fact]

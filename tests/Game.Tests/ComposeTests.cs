@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using CALMENO;
 using Xunit;
 
@@ -59,6 +60,15 @@ public class ComposeTests
 		Assert.Equal(nAtk + BData.GetEquipment(dataEquip.sID).nAttack, (int)GC.GetBaseStat(dataWearer, false).fCalcAtk);
 		Assert.Contains("txtTopDesc: Dealer: pick what you want", strOut);
 		Assert.DoesNotContain("Exception", strOut);
+
+		// 배치된 몬스터가 스킬 달린 장비를 입음: 던전을 다시 세워 같은 유닛을 또 써도 장비의 스킬은 한 번만
+		PlayerMonsterData dataPlaced = GC.current.dictMonster.Values.First(data => data.uBattleArea == 5);
+		dataEquip.listSkill.Add(SkillKey.eVanguard);
+		GC.AddMonsterEquipment(dataPlaced, dataEquip);
+		pageDefence.obj.RefreshDungeon();
+		pageDefence.obj.RefreshDungeon();
+		Unit unitPlaced = pageDefence.obj.listMonsterPool.Find(unit => unit.gameObject.activeSelf && unit.uMonsterID == dataPlaced.uID);
+		Assert.Equal(dataPlaced.listSkill.Count + dataEquip.listSkill.Count, unitPlaced.listSkill.Count);
 	}
 
 	[Fact]

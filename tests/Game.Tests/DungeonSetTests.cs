@@ -1,3 +1,4 @@
+using System.Linq;
 using CALMENO;
 using Xunit;
 
@@ -48,5 +49,22 @@ public class DungeonSetTests
 		Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
 		Assert.DoesNotContain("textBuildSkip", strOut);
 		Assert.DoesNotContain("Exception", strOut);
+	}
+
+	[Fact]
+	public void ALoungeRaisesEachMonstersAttackAndDefenceByItsValueOnce()
+	{
+		TestGame.EnterDefence();
+		PlayerMonsterData dataMon = GC.current.dictMonster.Values.First(data => data != GC.current.dataMW);
+		BattleStat statBefore = GC.GetBaseStat(dataMon, false);
+		GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eLounge, 0, 0));
+		pageDefence.obj.SettingUI(UIActionType.eDungeonSet);
+
+		TestGame.Do("tap pageDefence CloseTutorial", "tap Area#0 OnMouseUpAsButton", "tap pageDefence OnClickBuildArea", "wait 0.1");
+		PlayerAreaData dataLounge = GC.current.dictAreaBlueprint[1];
+		Assert.Equal(RoomKey.eLounge, dataLounge.eRoomID);
+		BattleStat statAfter = GC.GetBaseStat(dataMon, false);
+		Assert.Equal(statBefore.fCalcAtk + dataLounge.fValue1, statAfter.fCalcAtk);
+		Assert.Equal(statBefore.fCalcDef + dataLounge.fValue2, statAfter.fCalcDef);
 	}
 }

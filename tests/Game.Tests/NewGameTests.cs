@@ -77,6 +77,8 @@ public class NewGameTests
 			"tap PopupMsg Close", "tap pageTitle InitRoomSuccession", "screen", "tap pageTitle SelectSuccRoom ScrollItemSuccPlayerRoom#0");
 		Assert.Contains("textMsg: No more monster succession slots", strOut);
 		Assert.Contains("goRoomSucc/listRoomSucc0/itemCard/txtName: Battle Room", strOut);
+		// 전투방을 고르면 남은 방이 없음: 마왕의 길은 이어받을 방이 아니라 빈 칸으로도 남지 않음
+		Assert.DoesNotContain(pageTitle.obj.listRoomSucc, item => item.gameObject.activeSelf);
 
 		strOut = TestGame.Do("tap pageTitle OnDiffSelect", "tap pageTitle OnNewGame", "wait 2", "screen");
 		Assert.Contains("PopupSuccession(Clone)/goMon/textMonTitle: Monster Succession", strOut);

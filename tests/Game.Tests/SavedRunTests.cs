@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -43,7 +44,11 @@ public class SavedRunTests
 	public void RetiringScoresTheRunRaisesTheGrowthAndReturnsToNewGame()
 	{
 		PlayAndRestart("ScrollItemMawang#0", 12, 100);
-		string strOut = TestGame.Do("touch", "wait 3", "tap pageTitle OnRetire", "screen");
+		TestGame.Do("touch", "wait 3");
+		// 장비를 두 번 얻은 판, 마왕 성장 경험치는 Lv 0에서 그다음 레벨까지의 합에 조금 모자람
+		GC.AddLong(CALMENO.ValueKey.eGetMonEquipment, 2);
+		GC.dataRebirth.nRebirthExp = 800;
+		string strOut = TestGame.Do("tap pageTitle OnRetire", "screen");
 		Assert.Contains("textMsg: Retiring ends the current game. Retire?", strOut);
 		strOut = TestGame.Do("tap PopupMsg ClickNo", "screen");
 		Assert.Contains("page: pageTitle", strOut);
@@ -55,8 +60,9 @@ public class SavedRunTests
 		Assert.Contains("page: PopupGameOver", strOut);
 		Assert.Contains("goBattleInfo/listItem0/txtDesc: Days survived", strOut);
 		Assert.Contains("goBattleInfo/listItem0/txtPt: 12", strOut);
-		Assert.Contains("goBattleInfo/txtTotalPt: 300", strOut);
-		Assert.Contains("score\tLEADERBOARD_ID_MAWANG_1\t300", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayGamesReports.txt")));
+		Assert.Contains("txtDesc: Equipment gained", strOut);
+		Assert.Contains("goBattleInfo/txtTotalPt: 310", strOut);
+		Assert.Contains("score\tLEADERBOARD_ID_MAWANG_1\t310", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayGamesReports.txt")));
 
 		// 마왕 성장 단계: 오른 레벨의 능력을 알림
 		strOut = TestGame.Do("tap PopupGameOver GoToTitle", "wait 2", "screen");
@@ -64,16 +70,21 @@ public class SavedRunTests
 		Assert.Contains("textTitle: Lilith's growth level rose!", strOut);
 		Assert.Contains("PopupCongratulation(Clone)/listText0: <color='orange'>Sweet Pain</color>", strOut);
 
-		strOut = TestGame.Do("tap popupCongratulation OnClose", "tap PopupGameOver GoToTitle", "screen", "tap PopupGameOver GoToTitle", "wait 4", "screen");
+		strOut = TestGame.Do("tap popupCongratulation OnClose", "tap PopupGameOver GoToTitle", "screen");
 		Assert.Contains("goRebirthInfo/txtUserRebirthTitle: Account Level", strOut);
+
+		// 뒤로 돌아간 성장 단계는 레벨 줄을 한 벌만 보임
+		strOut = TestGame.Do("tap PopupGameOver OnBack", "wait 2", "screen");
+		Assert.Single(Regex.Matches(strOut, "goMWInfo/txtLv\\(Clone\\): Lv.1\n"));
+		strOut = TestGame.Do("tap popupCongratulation OnClose", "tap PopupGameOver GoToTitle", "tap PopupGameOver GoToTitle", "wait 4", "screen");
 		Assert.Contains("textNewGame: New Game", strOut);
 		Assert.False(GC.current.bActive);
 
 		TestGame.Boot(false);
 		strOut = TestGame.Do("touch", "wait 3", "tap pageTitle OnCharSelect", "screen");
-		Assert.Contains("txtMWRebirthLv: <color=white>Growth Lv 2</color> (4 %)", strOut);
+		Assert.Contains("txtMWRebirthLv: <color=white>Growth Lv 2</color> (75 %)", strOut);
 		Assert.Equal(1, (int)GC.dataRebirth.nRebirthLv);
-		Assert.Equal(50, (int)GC.dataRebirth.nRebirthExp);
+		Assert.Equal(860, (int)GC.dataRebirth.nRebirthExp);
 		Assert.DoesNotContain("Exception", strOut);
 	}
 }

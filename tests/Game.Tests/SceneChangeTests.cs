@@ -39,5 +39,11 @@ public class SceneChangeTests
 		Assert.Same(pageB, UIMgr.single);
 		Engine.Run(2f);
 		Assert.True(changer == null);
+
+		// 열린 페이지가 없을 때 맨 위를 닫아도 바탕 페이지는 남음
+		UIMgr.RemoveTop();
+		Engine.Frame();
+		Assert.True(pageB != null);
+		Assert.Same(pageB, UIMgr.focused);
 	}
 }

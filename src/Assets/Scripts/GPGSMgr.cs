@@ -366,7 +366,7 @@ public class GPGSMgr : MonoBehaviour
         Debug.Log(status.ToString());
         if (status == SavedGameRequestStatus.Success)
         {
-            SaveGame(game, SaveManager.GetSaveData(), DateTime.Now.TimeOfDay);
+            SaveGame(game, SaveManager.GetSaveData(), new TimeSpan(DateTime.UtcNow.Ticks));
         }
         else
         {

@@ -41,7 +41,7 @@ public partial class pageDefence : UIMgr
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return data.uID.GetHashCode();
         }
 
         public override string ToString()

@@ -69,6 +69,7 @@ public class ActionTreeCanvas : MonoBehaviour
         cvTree3.sortingOrder = this.canvas.sortingOrder + 1;
         cvTree4.sortingOrder = this.canvas.sortingOrder;
         cgTree1.blocksRaycasts = true;
+        this.isMove = false;
         SetRandomAction();
     }
     void SetRandomAction()

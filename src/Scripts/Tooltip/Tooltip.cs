@@ -144,7 +144,7 @@ public class Tooltip : MonoBehaviour
                 {
                     if (strRelicDesc.Contains(listPowerData[p].strReplace) && !listViewPower.Contains(listPowerData[p].eID))
                     {
-                        GetTooltipItem().InitTooltipItem(listPowerData[p].strName, GC.GetPowerDesc(listPowerData[p].eID, pageDefence.obj != null ? pageDefence.obj.MWUnit.fFixAtk : GC.statMW.fCalcAtk));
+                        GetTooltipItem().InitTooltipItem(listPowerData[p].strName, GC.GetPowerDesc(listPowerData[p].eID, pageDefence.obj != null && pageDefence.obj.MWUnit != null ? pageDefence.obj.MWUnit.fFixAtk : GC.statMW.fCalcAtk));
                         listViewPower.Add(listPowerData[p].eID);
                     }
                 }

@@ -236,7 +236,7 @@ public class PopupGameOver : UIPage {
 		fMaxLvSizeX = rtLvBar.sizeDelta.x;
 		Debug.Log("fMaxLvSizeX : " + fMaxLvSizeX);
 
-		for (int i = 0 ; i < aryPtDesc.Length - 1 ; i++) {
+		for (int i = 0 ; i < aryPtDesc.Length ; i++) {
 			long nVal = GetPt(aryPtDesc[i]);
 			if (nVal <= 0) {
 				continue;
@@ -297,7 +297,7 @@ public class PopupGameOver : UIPage {
 		GC.dataRebirth.nRebirthExp += nDefLv >= 14 ? Mathf.RoundToInt((int) uTotalPt * 1.1f) : Mathf.RoundToInt((int) uTotalPt * (1f + GC.GetRebirthStoreTotalBuyCnt(eKey) * BData.GetRebirthStore(eKey).fValue));
 
 		// 재탄생 레벨업
-		while (GC.dataRebirth.nRebirthExp >= GC.CalcNeedExpUserRebirth(GC.dataRebirth.nRebirthLv)) {
+		while (GC.dataRebirth.nRebirthExp >= GC.CalcNeedExpRebirth(GC.dataRebirth.nRebirthLv)) {
 			if (GC.dataRebirth.nRebirthLv >= 9) {
 				break;
 			}
@@ -557,6 +557,12 @@ public class PopupGameOver : UIPage {
 		txtLv.gameObject.SetActive(false);
 		fLvFac = 1f / (float)nMaxLv;
 		goMWInfo.SetActive(true);
+		// 뒤로 돌아와 다시 부르면 만든 줄은 두고 연출만 다시
+		if (listNew.Count > 0) {
+			StopCoroutine(cr);
+			cr = StartCoroutine(LevelUP());
+			return;
+		}
 		List<CALMENO.MWRebirthCharData> list = new List<CALMENO.MWRebirthCharData>();
 		list.AddRange(BData.dictMWRebirthChar.Values);
 		for ( int i = 0 ; i < list.Count ; i++) {
@@ -749,7 +755,7 @@ public class PopupGameOver : UIPage {
 			if (listSelectRoomUID.Contains(list[i].uID)) {
 				continue;
 			}
-			if (list[i].eRoomID == CALMENO.RoomKey.eNone || list[i].eRoomID == CALMENO.RoomKey.eNone) {
+			if (list[i].eRoomID == CALMENO.RoomKey.eNone || list[i].eRoomID == CALMENO.RoomKey.eDarkRoad) {
 				continue;
 			}
 			if (BData.GetRoom(list[i].eRoomID).eRoomType == CALMENO.RoomType.eShrine) {

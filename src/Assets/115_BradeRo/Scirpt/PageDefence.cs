@@ -545,7 +545,7 @@ public partial class pageDefence : UIMgr {
         GC.SetRandomSeed(RandomKey.eBattleRewardRelicOne, nIdx);
         objIcon = GC.eRandomRelic;
         if ((RelicKey)objIcon == RelicKey.eNone) {
-          GC.listBattleReward.Remove(ItemType.eRelicOne);
+          GC.listBattleReward.RemoveAt(nIdx);
           continue;
         }
       } else if (GC.listBattleReward[nIdx].Equals(ItemType.eRareRelics) && GC.listRandomBossRelic.Count <= 0) {

@@ -133,6 +133,10 @@ public class Area : MonoBehaviour
             }
         }
 
+        // 막다른 방: 들어온 길로 되돌아감
+        if (listRandomPos.Count == 0)
+            listRandomPos.Add(new Vector3(vNowPoint.x, vNowPoint.y, 0));
+
         Vector3 vRnd = listRandomPos[Random.Range(0, listRandomPos.Count)];
         if (scRoom != null)
             listRtn.Add(scRoom.listRoomInoutPos[listWayPointPos.IndexOf(new Vector2(vRnd.x, vRnd.y))]);

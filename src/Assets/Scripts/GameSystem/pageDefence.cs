@@ -45,7 +45,7 @@ public partial class pageDefence : UIMgr
                 }                
                 
                 //퓨리피 피격시 시드 감소 안하는 부활지식
-                if (!GC.CheckMWRebirth(CALMENO.MWRebirthKey.eFlorialPurifySeed) && GC.GetRandom(0f, 1f) > GC.GetMWRebirthValue(CALMENO.MWRebirthKey.eFlorialPurifySeed))
+                if (!GC.CheckMWRebirth(CALMENO.MWRebirthKey.eFlorialPurifySeed) || GC.GetRandom(0f, 1f) > GC.GetMWRebirthValue(CALMENO.MWRebirthKey.eFlorialPurifySeed))
                     MWUnit.ReduceBuff(CALMENO.BuffKey.eSeed, MWUnit.GetBuffStack(CALMENO.BuffKey.eSeed));
 
                 Debug.Log("<color='red'>[" + data.eID + "] 마왕</color> : " + MWUnit.GetBuffStack(CALMENO.BuffKey.eSeed));

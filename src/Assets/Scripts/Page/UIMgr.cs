@@ -61,7 +61,7 @@ public class UIMgr : UIPage
     {
         UIPage removePage = null;
         removePage = focused;
-        if (removePage == null)
+        if (removePage == null || removePage == single)
             return;
 		listPage.Remove (removePage);
 		Destroy (removePage.gameObject);		

@@ -50,12 +50,12 @@ public class ResourceMgr : MonoBehaviour
 
         foreach (Sprite sprite in listMapSprite)
         {
-            dicMapSprite.Add(sprite.name.ToLower(), sprite);
+            dicMapSprite[sprite.name.ToLower()] = sprite;
         }
 
         foreach (RuntimeAnimatorController controller in listUnitController)
         {
-            dicUnitController.Add(controller.name.ToLower(), controller);
+            dicUnitController[controller.name.ToLower()] = controller;
         }
 
         foreach (AudioClip clip in listAudioClip)
@@ -68,62 +68,62 @@ public class ResourceMgr : MonoBehaviour
 
         foreach (GameObject map in listMap)
         {
-            dicMap.Add(map.name.ToLower(), map);
+            dicMap[map.name.ToLower()] = map;
         }
 
         foreach (Sprite sprite in listEtcSprite)
         {
-            dicEtcSprite.Add(sprite.name.ToLower(), sprite);
+            dicEtcSprite[sprite.name.ToLower()] = sprite;
         }
 
         foreach (GameObject go in listEtcPrefab)
         {
-            dicEtcPrefab.Add(go.name.ToLower(), go);
+            dicEtcPrefab[go.name.ToLower()] = go;
         }
 
         foreach (GameObject room in listRoom)
         {
-            dictRoom.Add(room.name.ToLower(), room);
+            dictRoom[room.name.ToLower()] = room;
         }
 
         foreach (Sprite sprite in listRoomSprite)
         {
-            dictRoomSprite.Add(sprite.name.ToLower(), sprite);
+            dictRoomSprite[sprite.name.ToLower()] = sprite;
         }
 
         foreach (Sprite sprite in listEggSprite)
         {
-            dictEggSprite.Add(sprite.name.ToLower(), sprite);
+            dictEggSprite[sprite.name.ToLower()] = sprite;
         }
 
         foreach (Sprite sprite in listEventSprite)
         {
-            dictEventSprite.Add(sprite.name.ToLower(), sprite);
+            dictEventSprite[sprite.name.ToLower()] = sprite;
         }
 
         foreach (Sprite sprite in listRelicSprite)
         {
-            dictRelicSprite.Add(sprite.name.ToLower(), sprite);
+            dictRelicSprite[sprite.name.ToLower()] = sprite;
         }
 
         foreach (Sprite sprite in listPowerSprite)
         {
-            dictPowerSprite.Add(sprite.name.ToLower(), sprite);
+            dictPowerSprite[sprite.name.ToLower()] = sprite;
         }
 
         foreach (Sprite sprite in listEquipment)
         {
-            dictEquipment.Add(sprite.name.ToLower(), sprite);
+            dictEquipment[sprite.name.ToLower()] = sprite;
         }
 
         foreach (Sprite sprite in listRebirthStoreIcon)
         {
-            dictRebirthStoreIcon.Add(sprite.name.ToLower(), sprite);
+            dictRebirthStoreIcon[sprite.name.ToLower()] = sprite;
         }
 
         foreach (Font font in listFont)
         {
-            dictFont.Add(font.name.ToLower(), font);
+            dictFont[font.name.ToLower()] = font;
         }
     }
 

@@ -42,6 +42,8 @@ public class TopRelicElt : MonoBehaviour
             textCount.text = GC.GetRelicCount(eID).ToString();
             if(GC.GetRelicCount(eID) == 0)
                 imgRelic.color = Color.gray;
+            else
+                imgRelic.color = Color.white;
         }
         else
         {

@@ -343,7 +343,6 @@ public class Room : MonoBehaviour
                                 if (listMonsterData[i].byGrade <= 3)
                                 {
                                     listCopy.Add(listMonsterData[i]);
-                                    break;
                                 }
                             }
                             if (listCopy.Count > 0)

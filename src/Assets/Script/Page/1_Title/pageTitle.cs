@@ -1303,7 +1303,7 @@ public class pageTitle : UIMgr
 			if (dictSelectRoomData.ContainsKey(listPArea[i].uID))
 				continue;
 
-			if ((int)listPArea[i].eRoomID == 0 || listPArea[i].eRoomID == CALMENO.RoomKey.eNone)
+			if ((int)listPArea[i].eRoomID == 0 || listPArea[i].eRoomID == CALMENO.RoomKey.eDarkRoad)
 				continue;
 
 			if (BData.GetRoom(listPArea[i].eRoomID).eRoomType == CALMENO.RoomType.eShrine)

@@ -322,6 +322,7 @@ public class Unit : MonoBehaviour
         CALMENO.PlayerMonsterData pData = isMW ? GC.current.dataMW : GC.GetPlayerMonster(_uID);
 
         listUnitSkill.Clear();
+        listUnitEquipment.Clear();
 
         if (pData != null)
         {

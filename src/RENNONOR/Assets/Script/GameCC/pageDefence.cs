@@ -124,6 +124,7 @@ public partial class pageDefence : UIMgr
             for(int j = 0; j < lTarget.Count; j++)
             {
                 Unit targetUnit = lTarget[j];
+                nBurnSkillCharge = 1;
 
                 if(eSkill.Equals(CALMENO.SkillKey.eCerberos))
                 {
@@ -194,7 +195,7 @@ public partial class pageDefence : UIMgr
 
                         if (!isTargetUnitAlive && targetUnit.isDead && targetUnit.isHero)
                         {
-                            OnKillUnit(unit, targetUnit);
+                            OnKillUnit(unit, targetUnit, eSkill);
                         }
 
                         if (sData.arrBuffKey.Length > 0) { targetUnit.AddBuff(sData.eID); }
@@ -658,7 +659,7 @@ public partial class pageDefence : UIMgr
         float fTime = 0;
         Vector2 vDeflutPos = _unit.transform.position;
         Vector2 vTargetPos = vDeflutPos + new Vector2(-10, 0);
-        Color c = default(Color);
+        Color c = _unit.srChildSprite.color;
 
         while (true)
         {

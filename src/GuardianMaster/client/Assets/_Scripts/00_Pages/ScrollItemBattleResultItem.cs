@@ -96,7 +96,7 @@ public class ScrollItemBattleResultItem : MonoBehaviour
         
         this.nCalcExp = data.nExp;
         this.nCalcLevel = data.nLevel;
-        this.fDefPer = (this.nDefExp) / (float)GC.CalcNeedExpRoom(data.eRoomID, this.nDefLevel);
+        this.fDefPer = (this.nCalcLevel - this.nDefLevel) > 0 ? 0.0f : (this.nDefExp) / (float)GC.CalcNeedExpRoom(data.eRoomID, this.nDefLevel);
         this.fCalcPer = (float)this.nCalcExp / (float)GC.CalcNeedExpRoom(data.eRoomID, this.nCalcLevel);
         
         this.textCalcLv.text = (nCalcLevel + 1).ToString("N0");
