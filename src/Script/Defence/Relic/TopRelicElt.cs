@@ -23,10 +23,12 @@ public class TopRelicElt : MonoBehaviour
         get { return bClickFlag; }
         set
         {
-            if (cr != null)
-                StopCoroutine(cr);
             if (value != bClickFlag)
+            {
+                if (cr != null)
+                    StopCoroutine(cr);
                 cr = StartCoroutine(ClickAni(value));
+            }
 
             bClickFlag = value;
         }
