@@ -230,16 +230,16 @@ public static class Player
 		Console.WriteLine(page == null ? "no focused page" : "page: " + page.GetType().Name + " (" + page.name + ")");
 		foreach (GameObject go in Engine.Roots())
 		{
-			foreach (Component text in go.transform.GetComponentsInChildren<Component>(false))
+			foreach (Component comp in go.transform.GetComponentsInChildren<Component>(false))
 			{
 				// 슬라이더는 그 값, 토글은 켜짐
-				string strText = text is Text ? ((Text)text).text : text is Slider ? ((Slider)text).value.ToString(CultureInfo.InvariantCulture)
-					: text is Toggle ? ((Toggle)text).isOn.ToString() : "";
+				string strText = comp is Text ? ((Text)comp).text : comp is Slider ? ((Slider)comp).value.ToString(CultureInfo.InvariantCulture)
+					: comp is Toggle ? ((Toggle)comp).isOn.ToString() : "";
 				// 꺼 둔 Text(enabled = false)는 보이지 않음
-				if (strText.Length == 0 || (text is Text && !((Text)text).enabled))
+				if (strText.Length == 0 || (comp is Text && !((Text)comp).enabled))
 					continue;
-				string strPath = text.name;
-				for (Transform tr = text.transform.parent; tr != null; tr = tr.parent)
+				string strPath = comp.name;
+				for (Transform tr = comp.transform.parent; tr != null; tr = tr.parent)
 					strPath = tr.name + "/" + strPath;
 				Console.WriteLine(strPath + ": " + strText.Replace("\n", "\\n"));
 			}

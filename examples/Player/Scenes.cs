@@ -108,8 +108,7 @@ public static class Scenes
 		foreach (Canvas cv in new[] { tree.cvTree2, tree.cvTree3, tree.cvTree4 })
 			cv.gameObject.AddComponent<CanvasGroup>().interactable = false;
 
-		GameObject go = Off("pageDefence");
-		pageDefence page = go.AddComponent<pageDefence>();
+		pageDefence page = Off("pageDefence").AddComponent<pageDefence>();
 		page.actionTreeCanvas = tree;
 		Inspector.Fill(page, 0);
 

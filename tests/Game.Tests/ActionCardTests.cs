@@ -147,9 +147,9 @@ public class ActionCardTests
 		Assert.Contains("txtDesc: \\n\\nGold +<color=yellow>50</color>", strOut);
 		Assert.Contains("txtDesc: \\n\\nDemon Lord max HP +<color=green>20</color>", strOut);
 		Assert.Contains("txtDesc: \\n\\nA random relic", strOut);
-		int nGold = pageDefence.obj.listEventItem.FindIndex(item => item.txtDesc.text.Contains("Gold"));
+		int nGoldItem = pageDefence.obj.listEventItem.FindIndex(item => item.txtDesc.text.Contains("Gold"));
 
-		strOut = TestGame.Do("tap EventDistItem#" + nGold + " OnSelect", "screen");
+		strOut = TestGame.Do("tap EventDistItem#" + nGoldItem + " OnSelect", "screen");
 		Assert.Contains("txtEventDesc: You are ready", strOut);
 		Assert.Contains("textGoldText: 150", strOut);
 		strOut = TestGame.Do("tap EventDistItem#0 OnSelect", "wait 4", "screen");

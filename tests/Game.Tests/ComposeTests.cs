@@ -97,7 +97,7 @@ public class ComposeTests
 		Assert.True(dataNew.byGrade >= 1);
 		Assert.Equal(1, GC.GetLong(ValueKey.eMonsterCompose));
 		Assert.Contains("rtTopBoard/CardItem(Clone)/txtName: " + BData.GetUnit(dataNew.sID).strName, strOut);
-		Assert.Equal(80, (long)GC.nGold);
+		Assert.Equal(80, GC.nGold);
 		Assert.DoesNotContain("Exception", strOut);
 	}
 
@@ -153,7 +153,7 @@ public class ComposeTests
 			BackToDealer();
 		}
 		Assert.Equal(2, GC.current.dictMonster.Count);
-		Assert.Equal(10, (long)GC.nGold);
+		Assert.Equal(10, GC.nGold);
 		Assert.DoesNotContain("Exception", strOut);
 	}
 }

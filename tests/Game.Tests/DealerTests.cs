@@ -23,7 +23,7 @@ public class DealerTests
 
 		// 건설 팩: 방 카드 셋, 고르지 않고 넘기면 상인에게 돌아옴
 		strOut = TestGame.Do("tap ScrollItemActionStore#0 OnClick", "tap pageDefence BuyStoreItem", "wait 1", "screen");
-		Assert.Equal(70, (long)GC.nGold);
+		Assert.Equal(70, GC.nGold);
 		Assert.Contains("textGoldText: 70", strOut);
 		Assert.Contains("txtTopDesc: Choose a room to build", strOut);
 		Assert.Contains("glgCardSelect/CardItem(Clone)/textType: ", strOut);
@@ -34,7 +34,7 @@ public class DealerTests
 
 		// 알: 몬스터 카드 셋
 		strOut = TestGame.Do("tap ScrollItemActionStore#1 OnClick", "tap pageDefence BuyStoreItem", "wait 1", "screen");
-		Assert.Equal(50, (long)GC.nGold);
+		Assert.Equal(50, GC.nGold);
 		Assert.Contains("textGoldText: 50", strOut);
 		Assert.Contains("txtTopDesc: Choose a monster to raise", strOut);
 		Assert.Equal(1, GC.GetInt(ValueKey.eStoreBuyEgg));
@@ -52,7 +52,7 @@ public class DealerTests
 		string strOut = TestGame.Do("tap ScrollItemActionStore#3 OnClick", "tap pageDefence BuyStoreItem", "wait 1", "screen");
 		Assert.Contains("itemCard/txtName: Empower Demon Lord", strOut);
 		Assert.False(pageDefence.obj.btnActionStoreSelect.interactable);
-		Assert.Equal(35, (long)GC.nGold);
+		Assert.Equal(35, GC.nGold);
 		Assert.Equal(0, GC.GetInt(ValueKey.eStoreBuyMWCompose));
 		Assert.Contains("textGoldText: 35", strOut);
 		Assert.Contains("txtTopDesc: Dealer: pick what you want", strOut);
@@ -81,7 +81,7 @@ public class DealerTests
 		// 새 스킬은 배울 수 있는 스킬 가운데 무작위
 		UnityEngine.Random.InitState(2);
 		strOut = TestGame.Do("tap pageDefence OnChangeSkill", "wait 3", "screen");
-		Assert.Equal(85, (long)GC.nGold);
+		Assert.Equal(85, GC.nGold);
 		Assert.Single(dataMon.listSkill);
 		Assert.NotEqual(SkillKey.eShank, dataMon.listSkill[0]);
 		Assert.Contains(dataMon.listSkill[0], BData.listLearableSkill);

@@ -52,9 +52,9 @@ public class NightBattleTests
 		strOut = TestGame.Do("tap pageDefence ViewBattleResult", "screen");
 		Assert.Contains("listBattleRewardItem0/txtName: " + (long)pageDefence.obj.nBattleGold + " Gold", strOut);
 		Assert.Contains("txtName: Reward Cards", strOut);
-		long nGold = (long)GC.nGold;
+		long nGold = GC.nGold;
 		TestGame.Do("tap ScrollItemCard OnClick");
-		Assert.Equal(nGold + (long)pageDefence.obj.nBattleGold, (long)GC.nGold);
+		Assert.Equal(nGold + (long)pageDefence.obj.nBattleGold, GC.nGold);
 		strOut = TestGame.Do("tap ScrollItemCard OnClick", "wait 1", "screen");
 		Assert.Equal(UIActionType.eCardSelector, GC.eDungeonUIType);
 		Assert.Contains("glgCardSelect/CardItem(Clone)/txtName", strOut);

@@ -36,7 +36,7 @@ public class SpecialModiTests
 		strOut = TestGame.Do("tap Area#4 OnMouseUpAsButton", "tap pageDefence StartSpecialModi", "wait 4", "screen");
 		Assert.Equal(RoomKey.eNone, GC.current.dictAreaBlueprint[1].eRoomID);
 		Assert.Equal(RoomKey.eNone, GC.current.dictAreaBlueprint[5].eRoomID);
-		Assert.Equal(70, (long)GC.nGold);
+		Assert.Equal(70, GC.nGold);
 		Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
 		Assert.Contains("itemLeftCard/txtName: Giant's Room", strOut);
 
@@ -67,7 +67,7 @@ public class SpecialModiTests
 		TestGame.Do("tap ScrollItemCard#0 OnClick", "tap ScrollItemCard#0 OnClick", "tap pageDefence StartSpecialMonsterModi", "wait 4");
 		Assert.Equal(3, GC.current.dictMonster.Count);
 		Assert.True(GC.CheckSpecialModiMonster(201));
-		Assert.Equal(70, (long)GC.nGold);
+		Assert.Equal(70, GC.nGold);
 		Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
 
 		strOut = TestGame.Do("tap pageDefence OnClickNightMenu PopupRecipe", "wait 0.1", "screen");

@@ -75,7 +75,7 @@ public class BData : MonoBehaviour {
 	public DataRebirthStorePack _rebirthstorepack;
 
 	public void Awake() {
-		if(bLoaded == true) {
+		if(bLoaded) {
 			Destroy(gameObject);
 			return;
 		}
@@ -85,7 +85,7 @@ public class BData : MonoBehaviour {
 	}
 	
 	void LoadData () {
-		if(bLoaded == true) return;
+		if(bLoaded) return;
 		
 		for(int i = 0; i < _blueprint.sheets[0].list.Count; i++) {
 			DataBlueprint.Param tempData = _blueprint.sheets[0].list[i];
@@ -143,7 +143,7 @@ public class BData : MonoBehaviour {
 			data.eID = (BuffKey) System.Enum.Parse(typeof(BuffKey), tempData.ID);
 			data.strReplace = tempData.Replace;
 			
-			if(tempData.Turnbase == true) {
+			if(tempData.Turnbase) {
 				listTurnBuff.Add(data.eID);
 			}
 			
@@ -590,8 +590,8 @@ public class BData : MonoBehaviour {
 		return dictSkill[eID];
 	}
 	
-	public static RoomData GetRoom(RoomKey eType) {
-		return dictRoomKind[eType];
+	public static RoomData GetRoom(RoomKey eKey) {
+		return dictRoomKind[eKey];
 	}
 	
 	public static string GetStrings(string strID) {
@@ -778,7 +778,7 @@ public class BData : MonoBehaviour {
 		var tempRooms = new List<RoomData>(dictRoomKind.Values);
 		for(int i = 0; i < tempRooms.Count; i ++) {
 			RoomData room = tempRooms[i];
-			if (room.eRoomKey == RoomKey.eNone || (int) room.eRoomKey == 0) continue;
+			if (room.eRoomKey == RoomKey.eNone) continue;
 			if(room.eRoomType == RoomType.eShrine) {
 				if(!room.bLock) listUnlockShrine.Add(room);
 			} else {

@@ -313,7 +313,7 @@ public class GC: MonoBehaviour {
 		listTemp = new List<PlayerAreaData>(current.dictAreaBlueprint.Values);
 		for (int i = 0; i < listTemp.Count; i++)
 		{
-			if (listTemp[i].eRoomID != RoomKey.eNone && !listTemp[i].eRoomID.Equals(RoomKey.eNone))
+			if (listTemp[i].eRoomID != RoomKey.eNone)
 			{
 				AddInt(ValueKey.eBeginRoom);
 			}
@@ -378,7 +378,7 @@ public class GC: MonoBehaviour {
 
         for (int i = 0; i < arrValues.Length; i++)
         {
-            arrValues[i] = (int)(BData.GetRoom(eID).arrBuffValue[i]) + (int)(BData.GetRoom(eID).arrBuffGrow[i]) * nLv;
+            arrValues[i] = BData.GetRoom(eID).arrBuffValue[i] + BData.GetRoom(eID).arrBuffGrow[i] * nLv;
         }
 
         return arrValues;
@@ -527,7 +527,7 @@ public class GC: MonoBehaviour {
         }
 
         SaveManager.PlayerDataSave();
-        SetTaskTreePoint((int)nStart, -1);
+        SetTaskTreePoint(nStart, -1);
     }
 
     public static void SetAreaDisuseTimes(long uID, int nVal)
@@ -957,7 +957,7 @@ public class GC: MonoBehaviour {
             for (int i = 0; i < nRebirthLevel; i++)
             {
                 
-                data.nExp += (int)CalcNeedExpMonster(data.nLevel, data.byGrade);
+                data.nExp += CalcNeedExpMonster(data.nLevel, data.byGrade);
                 LevelUpPlayerMonster(data);
             }
         }
@@ -1046,7 +1046,7 @@ public class GC: MonoBehaviour {
 
     public static void ChangePlayerMonster(PlayerMonsterData pData, short sID)
     {
-        PlayerMonsterData newData = GetNewPlayerMonsterData(sID, pData.uBattleArea, (int)BData.GetUnit(sID).byGrade, BData.GetUnit(sID).listStartSkill, (int)GetAccuMonExp(pData));
+        PlayerMonsterData newData = GetNewPlayerMonsterData(sID, pData.uBattleArea, BData.GetUnit(sID).byGrade, BData.GetUnit(sID).listStartSkill, GetAccuMonExp(pData));
         pageDefence.obj.ShowChangeMonster(pData, newData);
         RemovePlayerMonster(pData.uID, false);
         GC.CreateNewPlayerMonster(newData, false);
@@ -1135,9 +1135,7 @@ public class GC: MonoBehaviour {
         data.nRebirthExp -= CalcNeedExpRebirth(data.nRebirthLv);
         data.nRebirthLv++;
 
-        string[] arrName = BData.AddMWUnlockItem(current.eMawang, data.nRebirthLv - 1);
-
-        return arrName;
+        return BData.AddMWUnlockItem(current.eMawang, data.nRebirthLv - 1);
     }
 
     public static void AutoLevelUpRoom(PlayerAreaData data)
@@ -1260,7 +1258,7 @@ public class GC: MonoBehaviour {
     public static void PlayerDungeonExpand()
     {
         Debug.Log("던전확장");
-        List<int> nAccY = new List<int>();
+        List<int> listAccY = new List<int>();
         int nAccX = 0;
 
         long uDarkid = 0;
@@ -1277,17 +1275,17 @@ public class GC: MonoBehaviour {
             if (nAccX < dataBase[i].nGridX)
                 nAccX = dataBase[i].nGridX;
 
-            if (!nAccY.Contains(dataBase[i].nGridY))
-                nAccY.Add(dataBase[i].nGridY);
+            if (!listAccY.Contains(dataBase[i].nGridY))
+                listAccY.Add(dataBase[i].nGridY);
 
         }
 
         if (nAccX == nMaxDungeonX)
             return;
 
-        for (int i = 0; i < nAccY.Count; i++)
+        for (int i = 0; i < listAccY.Count; i++)
         {
-            SetAreaBlueprint(nAccX + 1, nAccY[i]);
+            SetAreaBlueprint(nAccX + 1, listAccY[i]);
 
         }
 
@@ -1766,12 +1764,12 @@ public class GC: MonoBehaviour {
 
             else
             {
-                statTemp.fCalcHP += (float)GetFloat(ValueKey.eMonsterHP);
-                statTemp.fCalcHP *= 1f + (float)GetFloat(ValueKey.eMonsterHPRate);
-                statTemp.fCalcAtk += (float)GetFloat(ValueKey.eMonsterATK);
-                statTemp.fCalcAtk *= 1f + (float)GetFloat(ValueKey.eMonsterATKRate);
-                statTemp.fCalcDef += (float)GetFloat(ValueKey.eMonsterDEF);
-                statTemp.fCalcDef *= 1f + (float)GetFloat(ValueKey.eMonsterDEFRate);
+                statTemp.fCalcHP += GetFloat(ValueKey.eMonsterHP);
+                statTemp.fCalcHP *= 1f + GetFloat(ValueKey.eMonsterHPRate);
+                statTemp.fCalcAtk += GetFloat(ValueKey.eMonsterATK);
+                statTemp.fCalcAtk *= 1f + GetFloat(ValueKey.eMonsterATKRate);
+                statTemp.fCalcDef += GetFloat(ValueKey.eMonsterDEF);
+                statTemp.fCalcDef *= 1f + GetFloat(ValueKey.eMonsterDEFRate);
             }
 
             List<PlayerAreaData> listTemp = new List<PlayerAreaData>(current.dictAreaBlueprint.Values);
@@ -2160,7 +2158,7 @@ public class GC: MonoBehaviour {
     {
         get
         {
-            byte byGrade = (byte)BData.GetRandomGrade(new int[] { 0, 1, 2 });
+            byte byGrade = BData.GetRandomGrade(new int[] { 0, 1, 2 });
             List<RelicData> listRandomElem = BData.GetUnlockRelicByGrade(byGrade);
 
             if (listRandomElem.Count == 0)
@@ -2272,7 +2270,7 @@ public class GC: MonoBehaviour {
     {
         get
         {
-            byte byGrade = (byte)BData.GetRandomGrade(new int[] { 0, 1, 2 });
+            byte byGrade = BData.GetRandomGrade(new int[] { 0, 1, 2 });
             List<RoomData> listRandomElem = BData.GetRoomByGrade(byGrade);
 
             return listRandomElem[GetRandom(0, listRandomElem.Count)].eRoomKey;
@@ -2900,7 +2898,7 @@ public class GC: MonoBehaviour {
         PlayerMonsterData mat1 = listMaterial[0];
         PlayerMonsterData mat2 = listMaterial[1];
 
-        short sName = 0;
+        short sID = 0;
         int nGrade = 0;
         List<SkillKey> listSkill = new List<SkillKey>();
         int nExp = 0;
@@ -2936,7 +2934,7 @@ public class GC: MonoBehaviour {
 
             UnitData dataRandom = listUnit[GetRandom(0, listUnit.Count)];
 
-            sName = dataRandom.sID;
+            sID = dataRandom.sID;
             listSkill.AddRange(dataRandom.listStartSkill);
 
             if (listTempS1.Count > 0) listSkill.Add(listTempS1[GetRandom(0, listTempS1.Count)]);
@@ -2951,7 +2949,7 @@ public class GC: MonoBehaviour {
                 nExp = Mathf.RoundToInt(nExp * (1f + GetRelicValue01(RelicKey.eMonsterNest)));
 
 
-            return GetNewPlayerMonsterData(sName, 0, nGrade, listSkill, nExp);
+            return GetNewPlayerMonsterData(sID, 0, nGrade, listSkill, nExp);
         }
         else
         {
@@ -3109,7 +3107,7 @@ public class GC: MonoBehaviour {
     {
         get
         {
-            return 20 + (nDifficult) + (30 + nDifficult) * 
+            return 20 + nDifficult + (30 + nDifficult) * 
                 (nDay * 0.15f + nDay * nDay * 0.002f + (nBossBattle + 1) * (nBossBattle + 2) * 0.7f);
         }
     }
@@ -3316,13 +3314,13 @@ public class GC: MonoBehaviour {
     public static void MakeSpecialModiMonster(short sMain, List<long> listUID)
     {
         SetRandomSeed(RandomKey.eMonSpecialModiSkill);
-        PlayerMonsterData[] arrAreaTemp = new PlayerMonsterData[listUID.Count];
+        PlayerMonsterData[] arrMonTemp = new PlayerMonsterData[listUID.Count];
         int nTotalExp = 0;
 
         for (int i = 0; i < listUID.Count; i++)
         {
-            arrAreaTemp[i] = GC.GetPlayerMonster(listUID[i]);
-            nTotalExp += GC.GetAccuMonExp(arrAreaTemp[i]);
+            arrMonTemp[i] = GC.GetPlayerMonster(listUID[i]);
+            nTotalExp += GC.GetAccuMonExp(arrMonTemp[i]);
         }
 
         GC.nGold -= GC.GetStorePrice(ActionStoreKey.eMonModi);
@@ -3334,15 +3332,15 @@ public class GC: MonoBehaviour {
 
         listSkills.AddRange(dataBase.listStartSkill);
 
-        for (int i = 0; i < arrAreaTemp.Length; i++)
+        for (int i = 0; i < arrMonTemp.Length; i++)
         {
-            UnitData dataTemp2 = BData.GetUnit(arrAreaTemp[i].sID);
+            UnitData dataTemp2 = BData.GetUnit(arrMonTemp[i].sID);
             List<SkillKey> listSkilTemps = new List<SkillKey>();
 
-            for (int j = 0; j < arrAreaTemp[i].listSkill.Count; j++)
+            for (int j = 0; j < arrMonTemp[i].listSkill.Count; j++)
             {
-                if (!dataTemp2.listStartSkill.Contains(arrAreaTemp[i].listSkill[j]))
-                    listSkilTemps.Add(arrAreaTemp[i].listSkill[j]);
+                if (!dataTemp2.listStartSkill.Contains(arrMonTemp[i].listSkill[j]))
+                    listSkilTemps.Add(arrMonTemp[i].listSkill[j]);
             }
 
             if (listSkilTemps.Count > 0)
@@ -3355,7 +3353,7 @@ public class GC: MonoBehaviour {
 
         GC.CreateNewPlayerMonster(newTemp);
 
-        pageDefence.obj.ShowSpecialModiMon(arrAreaTemp, newTemp);
+        pageDefence.obj.ShowSpecialModiMon(arrMonTemp, newTemp);
 
         for (int i = 0; i < listUID.Count; i++)
         {

@@ -16,10 +16,10 @@ namespace CALMENO
             get
             {
                 int result = 0;
-                var nowsIdx = new List<int>(dictDetail.Values);
-                for (int i = 0; i < nowsIdx.Count; i++)
+                var listDetailCnt = new List<int>(dictDetail.Values);
+                for (int i = 0; i < listDetailCnt.Count; i++)
                 {
-                    result += nowsIdx[i];
+                    result += listDetailCnt[i];
                 }
                 return result;
             }

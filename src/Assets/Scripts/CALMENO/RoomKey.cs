@@ -2,7 +2,6 @@ namespace CALMENO
 {
     public enum RoomKey
     {
-        // 0: (int)eRoomKey == 0 과 함께 검사 (BData, pageTitle)
         eNone,
         eAmbush,
         eArena,

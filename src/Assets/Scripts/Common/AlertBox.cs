@@ -75,14 +75,14 @@ public class AlertBox : MonoBehaviour
     {
         color = Color.white;
 
-        float fAlhpa = 0;
+        float fAlpha = 0;
         cg.alpha = 1;
 
         yield return new WaitForSeconds(1.5f);
         while (true)
         {
-            fAlhpa += Time.unscaledDeltaTime * 4;
-            cg.alpha = 1 - fAlhpa;
+            fAlpha += Time.unscaledDeltaTime * 4;
+            cg.alpha = 1 - fAlpha;
 
             if (cg.alpha <= 0)
                 break;

@@ -151,7 +151,7 @@ public class Room : MonoBehaviour
             // 던전 객체 포지션 위치 지정
             Vector3 vMWPos = transform.position;
             vMWPos.x = vMWPos.x - 90;
-            vMWPos.y = vMWPos.y + -5;
+            vMWPos.y = vMWPos.y - 5;
             newUnit.transform.position = newUnit.vMyObjDefalutPos = vMWPos;
         }
 
@@ -641,10 +641,9 @@ public class Room : MonoBehaviour
             float fCalcPosY = fightPosStartY - (fGap * (i + 1));
             Vector3 vPos = pageDefence.obj.MapLocalPosToWorldPos(transform.position
                 , new Vector3(fHeroPosX, fCalcPosY, 1));
-            Unit u = listHero[i];
             listHero[i].transform.position = vPos;
-            u.vMyObjDefalutPos = vPos;
-            listHero[i].srChildSprite.sortingOrder = (int)((listHero[i].nDefalutSortOrder - (listHero[i].vMyObjDefalutPos.y * 10))) - 1;
+            listHero[i].vMyObjDefalutPos = vPos;
+            listHero[i].srChildSprite.sortingOrder = (int)(listHero[i].nDefalutSortOrder - (listHero[i].vMyObjDefalutPos.y * 10)) - 1;
         }
     }
 
@@ -671,10 +670,9 @@ public class Room : MonoBehaviour
             }
             Vector3 vPos = pageDefence.obj.MapLocalPosToWorldPos(transform.position
                    , new Vector3(fCalcPosX, fCalcPosY, 1));
-            Unit u = listMonster[i];
             listMonster[i].transform.position = vPos;
-            u.vMyObjDefalutPos = vPos;
-            listMonster[i].srChildSprite.sortingOrder = (int)((listMonster[i].nDefalutSortOrder - (listMonster[i].vMyObjDefalutPos.y * 10))) + 1;
+            listMonster[i].vMyObjDefalutPos = vPos;
+            listMonster[i].srChildSprite.sortingOrder = (int)(listMonster[i].nDefalutSortOrder - (listMonster[i].vMyObjDefalutPos.y * 10)) + 1;
         }
     }
 

@@ -166,9 +166,7 @@ public class SaveManager : MonoBehaviour {
 		BinaryFormatter bf = new BinaryFormatter ();
 		MemoryStream mS = new MemoryStream ();
 
-		CC.SaveData data = GC.current;
-
-		bf.Serialize (mS, data);
+		bf.Serialize (mS, GC.current);
 		return mS.ToArray ();
 	}
 

@@ -59,8 +59,7 @@ public class UIMgr : UIPage
     /// </summary>
 	public static void RemoveTop()
     {
-        UIPage removePage = null;
-        removePage = focused;
+        UIPage removePage = focused;
         if (removePage == null || removePage == single)
             return;
 		listPage.Remove (removePage);
@@ -92,7 +91,7 @@ public class UIMgr : UIPage
     /// </summary>
 	public static UIPage AddPage(string strName)
     {        
-		GameObject obj = (GameObject)Instantiate (ResourceMgr.GetEtcPrefab (strName));
+		GameObject obj = Instantiate (ResourceMgr.GetEtcPrefab (strName));
         UIPage page = obj.GetComponent<UIPage>();
         if (page == null)
             return null;

@@ -168,7 +168,7 @@ public partial class pageDefence : UIMgr
                     // 명중 성공시 처리
                     if (bMiss == false)
                     {
-                        bool isTargetUnitAlive = targetUnit.isDead;
+                        bool bTargetWasDead = targetUnit.isDead;
 
                         fDmgForRefreshTime = CalcSkillDamage(unit, targetUnit, unit.GetSkillDamage(eSkill), eSkill);
 
@@ -193,7 +193,7 @@ public partial class pageDefence : UIMgr
                             }
                         }
 
-                        if (!isTargetUnitAlive && targetUnit.isDead && targetUnit.isHero)
+                        if (!bTargetWasDead && targetUnit.isDead && targetUnit.isHero)
                         {
                             OnKillUnit(unit, targetUnit, eSkill);
                         }
@@ -634,7 +634,7 @@ public partial class pageDefence : UIMgr
             }
         }
 
-        if(unit.isMW == true)
+        if(unit.isMW)
         {
             for (int i = 0; i < listAllUnit.Count; i++)
             {
@@ -654,17 +654,17 @@ public partial class pageDefence : UIMgr
         MWUnit.RefreshStat();   // 마왕방 용사 수로 방어력 갱신 (유물)
     }
 
-    IEnumerator UnitRereatMotion(Unit _unit)
+    IEnumerator UnitRetreatMotion(Unit _unit)
     {
         float fTime = 0;
-        Vector2 vDeflutPos = _unit.transform.position;
-        Vector2 vTargetPos = vDeflutPos + new Vector2(-10, 0);
+        Vector2 vDefaultPos = _unit.transform.position;
+        Vector2 vTargetPos = vDefaultPos + new Vector2(-10, 0);
         Color c = _unit.srChildSprite.color;
 
         while (true)
         {
             fTime += Time.deltaTime * 7;
-            _unit.transform.position = Vector2.Lerp(vDeflutPos, vTargetPos, fTime);
+            _unit.transform.position = Vector2.Lerp(vDefaultPos, vTargetPos, fTime);
 
             c.a = 1 - fTime;
             _unit.srChildSprite.color = c;
@@ -765,17 +765,17 @@ public partial class pageDefence : UIMgr
         bool bTargetReverse = false;
 
         // 타겟 역전 조건(매혹 유닛일 때)
-        if(unit != null && bCanReverse == true)
+        if(unit != null && bCanReverse)
         {
-            if(unit.CheckBuff(CALMENO.BuffKey.eCharm) == true)
+            if(unit.CheckBuff(CALMENO.BuffKey.eCharm))
             {
                 bTargetReverse = true;
             }
 
             // 타겟 역전 조건(혼란 유닛일 때)
-            if(unit.CheckBuff(CALMENO.BuffKey.eConfuse) == true)
+            if(unit.CheckBuff(CALMENO.BuffKey.eConfuse))
             {
-                if(GC.GetRandom(0, 1f) <  (GC.CheckRelic(CALMENO.RelicKey.eConfusePlus) == true ? GC.GetRelicValue01(CALMENO.RelicKey.eConfusePlus) : 0.5f)) // 조건부 혼란 증가 유물
+                if(GC.GetRandom(0, 1f) <  (GC.CheckRelic(CALMENO.RelicKey.eConfusePlus) ? GC.GetRelicValue01(CALMENO.RelicKey.eConfusePlus) : 0.5f)) // 조건부 혼란 증가 유물
                 {
                     bTargetReverse = true;
                 }
@@ -877,10 +877,10 @@ public partial class pageDefence : UIMgr
         PlayerPrefs.SetFloat("BattleSpeed", fBattleSpeed);
     }
 
-    public void OnClickNightMenu(string _strPopupPrefeb)
+    public void OnClickNightMenu(string _strPopupPrefab)
     {
         PlaySoundOneShot("Sword confirm");
-        AddPage(_strPopupPrefeb);
+        AddPage(_strPopupPrefab);
     }
 
     public void OnClickOptionMenu()

@@ -51,11 +51,11 @@ public partial class pageDefence : UIMgr {
 
       break;
     case CardCmd.eMonUpgrade:
-      List<PlayerMonsterData> dictMonster = new List<PlayerMonsterData>(GC.current.dictMonster.Values);
+      List<PlayerMonsterData> listMon = new List<PlayerMonsterData>(GC.current.dictMonster.Values);
       int nMonCount = 0;
-      for (int l = 0; l < dictMonster.Count; l++) {
-        if (!dictMonster[l].bUpgrade) {
-          GetListItem().InitUnitCard(CardCmd.eMonUpgradeItem, dictMonster[l], null, false, 0, 0, 0, 0, -1f, 1f);
+      for (int l = 0; l < listMon.Count; l++) {
+        if (!listMon[l].bUpgrade) {
+          GetListItem().InitUnitCard(CardCmd.eMonUpgradeItem, listMon[l], null, false, 0, 0, 0, 0, -1f, 1f);
           nMonCount++;
         }
       }
@@ -300,7 +300,7 @@ public partial class pageDefence : UIMgr {
       listComposeMon.Clear();
       SettingUI(UIActionType.eCompareAndList, true);
       InitCompareList(CardCmd.eUnitDetail, GC.current.dataMW, CardCmd.eMWComposeItem, false);
-      SetTopDesc(true, BData.GetStrings("UI0155").Replace("[V1]", listComposeMon.Count.ToString()).Replace("[V2]", string.Concat(2, string.Empty)));
+      SetTopDesc(true, BData.GetStrings("UI0155").Replace("[V1]", listComposeMon.Count.ToString()).Replace("[V2]", 2 + string.Empty));
       break;
     }
     UIMgr.PlaySoundOneShot("se_108_gold");

@@ -702,8 +702,7 @@ public partial class pageDefence : UIMgr
     #region ######### 확장 ############
     List<MonsterDataAddBattleStat> SortPlayersMonsters(Text BtSortText, bool isInit, List<CALMENO.PlayerMonsterData> listMon, string SortKey)
     {
-        int loadGrade = PlayerPrefs.GetInt(SortKey, 1);
-        MonsterSort eMonsterSort = (MonsterSort)loadGrade;
+        MonsterSort eMonsterSort = (MonsterSort)PlayerPrefs.GetInt(SortKey, (int)MonsterSort.eHP);
         if (!isInit)
         {
             if (eMonsterSort == MonsterSort.eGrade)

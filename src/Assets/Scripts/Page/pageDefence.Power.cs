@@ -359,8 +359,8 @@ public partial class pageDefence : UIMgr
                 if (GC.CheckMWRebirth(CALMENO.MWRebirthKey.eEmmaSplitRage))
                 {
                     unitListMonster = listAllMonster;
-                    int nRandum = GC.GetRandom(0, unitListMonster.Count);
-                    unitListMonster[nRandum].AddBuff(CALMENO.BuffKey.eRage, (int)(data.fValue01 + (MWUnit.nLevel * data.fValue02)));
+                    int nRandom = GC.GetRandom(0, unitListMonster.Count);
+                    unitListMonster[nRandom].AddBuff(CALMENO.BuffKey.eRage, (int)(data.fValue01 + (MWUnit.nLevel * data.fValue02)));
                 }
                 break;
             case CALMENO.PowerKey.eBite:
@@ -506,7 +506,7 @@ public partial class pageDefence : UIMgr
         get
         {
             Unit unitTarget = null;
-            float fMax = 9999f;
+            float fMin = 9999f;
             float fTemp = 0f;
 
             for (int i = 0; i < listAllUnit.Count; i++)
@@ -519,9 +519,9 @@ public partial class pageDefence : UIMgr
 
                 fTemp = listAllUnit[i].transform.position.x - MWUnit.transform.position.x;
 
-                if (fTemp < fMax)
+                if (fTemp < fMin)
                 {
-                    fMax = fTemp;
+                    fMin = fTemp;
                     unitTarget = listAllUnit[i];
                 }
             }
@@ -699,11 +699,11 @@ public partial class pageDefence : UIMgr
                     unit.AddBuff(CALMENO.BuffKey.eVulnerable, GC.GetMWRebirthValueToInt(CALMENO.MWRebirthKey.eRebeccaScrVulnerable));
                 break;
             case CALMENO.PowerKey.eDarkbolt:
-                int nDeate = (int)(data.fValue01 + (data.fValue02 * MWUnit.nLevel));
+                int nCorpsebomb = (int)(data.fValue01 + (data.fValue02 * MWUnit.nLevel));
                 if (GC.CheckMWRebirth(CALMENO.MWRebirthKey.eRebeccaFearCorpsebomb) && unit.CheckBuff(CALMENO.BuffKey.eFear))
-                    nDeate *= 2;
+                    nCorpsebomb *= 2;
 
-                unit.AddBuff(CALMENO.BuffKey.eCorpsebomb, nDeate);
+                unit.AddBuff(CALMENO.BuffKey.eCorpsebomb, nCorpsebomb);
 
                 //다크볼트의 적중 용사는 취약 상태 부활지식
                 if (GC.CheckMWRebirth(CALMENO.MWRebirthKey.eRebeccaDkbtVulnerable) && !unit.CheckBuff(CALMENO.BuffKey.eVulnerable))

@@ -170,7 +170,7 @@ public partial class pageDefence : UIMgr
                         List<long> listUsable = new List<long>();
                         for (int j = 0; j < listAreaData.Count; j++)
                         {
-                            if (listAreaData[j].eRoomID != RoomKey.eNone && listAreaData[j].eRoomID != RoomKey.eDarkRoad && listAreaData[j].isUsable == true)
+                            if (listAreaData[j].eRoomID != RoomKey.eNone && listAreaData[j].eRoomID != RoomKey.eDarkRoad && listAreaData[j].isUsable)
                             {
                                 listUsable.Add(listAreaData[j].uID);
                             }
@@ -517,7 +517,7 @@ public partial class pageDefence : UIMgr
                 return listBattleRewardItem[i];
         }
 
-        GameObject go = (GameObject)Instantiate(listBattleRewardItem[0].gameObject);
+        GameObject go = Instantiate(listBattleRewardItem[0].gameObject);
         RectTransform trans = go.transform as RectTransform;
         trans.SetParent(listBattleRewardItem[0].transform.parent, false);
         trans.localScale = new Vector2(1, 1);
@@ -536,7 +536,7 @@ public partial class pageDefence : UIMgr
                 return listBatchMonItem[i];
         }
 
-        GameObject go = (GameObject)Instantiate(listBatchMonItem[0].gameObject);
+        GameObject go = Instantiate(listBatchMonItem[0].gameObject);
         RectTransform trans = go.transform as RectTransform;
         trans.SetParent(listBatchMonItem[0].transform.parent, false);
         trans.localScale = Vector2.one;
@@ -688,7 +688,7 @@ public partial class pageDefence : UIMgr
     ActionCard GetDungeonCardItem()
     {
         ActionCard newItem = null;
-        GameObject go = (GameObject)Instantiate(ResourceMgr.GetEtcPrefab("ActionCardItem"));
+        GameObject go = Instantiate(ResourceMgr.GetEtcPrefab("ActionCardItem"));
         RectTransform trans = go.transform as RectTransform;
         trans.SetParent(glgCardSelect.transform, false);
         trans.localScale = Vector2.one;
@@ -700,7 +700,7 @@ public partial class pageDefence : UIMgr
     ScrollItemCard GetCardSelectItem()
     {
         ScrollItemCard newItem = null;
-        GameObject go = (GameObject)Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
+        GameObject go = Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
         RectTransform trans = go.transform as RectTransform;
         trans.SetParent(glgCardSelect.transform, false);
         trans.localScale = Vector2.one;

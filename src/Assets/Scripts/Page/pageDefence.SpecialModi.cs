@@ -513,7 +513,7 @@ public partial class pageDefence : UIMgr
         {
             if (monsterData.listRecipe.Contains(list[n].sID) == false)
                 continue;
-            if (listSelect.Contains(list[n].sID) == true)
+            if (listSelect.Contains(list[n].sID))
                 continue;
 
             itemSpecialMonsterModiMaterial.InitUnitCard(CALMENO.CardCmd.eMonModiMaterial, list[n]);
@@ -587,7 +587,7 @@ public partial class pageDefence : UIMgr
         CALMENO.SkillData skill;
         for (int i = 0; i < list.Count; i++)
         {
-            if (list[i].isDead == true)
+            if (list[i].isDead)
             {
                 continue;
             }

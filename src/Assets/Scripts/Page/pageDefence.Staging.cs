@@ -423,7 +423,7 @@ public partial class pageDefence : UIMgr
             listPower[i].RefreshManaCost();
         }
         // 주력 스킬
-        if (bMWAutoAtk == true && eLastClickPower != PowerKey.eNone && GC.fMana >= GC.GetPowerCost(eLastClickPower)) // 자동으로 때림.
+        if (bMWAutoAtk && eLastClickPower != PowerKey.eNone && GC.fMana >= GC.GetPowerCost(eLastClickPower)) // 자동으로 때림.
         {
             if (listAllHero.Count > 0)
             {
@@ -489,7 +489,6 @@ public partial class pageDefence : UIMgr
         {
             return;
         }
-        Unit unitCloseMW = this.unitCloseMW;
         OnActivePower(eSelectedPower, unitCloseMW);
     }
     #endregion

@@ -24,7 +24,7 @@ public partial class pageDefence : UIMgr
         var dic = GC.GetPlayerMonsterBySID();
 
         var listSpecialUnit = BData.listSpecialModiMonster;
-        List<Dictionary<short, List<long>>> listHaveSubRoom = new List<Dictionary<short, List<long>>>();
+        List<Dictionary<short, List<long>>> listHaveUnit = new List<Dictionary<short, List<long>>>();
 
         List<UnitData> possible = new List<UnitData>();
         List<UnitData> impossible = new List<UnitData>();
@@ -32,8 +32,8 @@ public partial class pageDefence : UIMgr
 
         for (int i = 0; i < listSpecialUnit.Count; i++)
         {
-            Dictionary<short, List<long>> tempHaveSubRoom = new Dictionary<short, List<long>>();
-            Dictionary<short, List<long>> tempHaveSubRoom2 = new Dictionary<short, List<long>>();
+            Dictionary<short, List<long>> tempHaveUnit = new Dictionary<short, List<long>>();
+            Dictionary<short, List<long>> tempHaveUnit2 = new Dictionary<short, List<long>>();
 
             foreach (var data in dic)
             {
@@ -41,10 +41,10 @@ public partial class pageDefence : UIMgr
                 List<long> listTemp2 = new List<long>();
                 listTemp.AddRange(data.Value);
                 listTemp2.AddRange(data.Value);
-                tempHaveSubRoom.Add(data.Key, listTemp);
-                tempHaveSubRoom2.Add(data.Key, listTemp2);
+                tempHaveUnit.Add(data.Key, listTemp);
+                tempHaveUnit2.Add(data.Key, listTemp2);
             }
-            listHaveSubRoom.Add(tempHaveSubRoom);
+            listHaveUnit.Add(tempHaveUnit);
 
             bool bUnlocked = BData.listUnlockModiMonster.Contains(listSpecialUnit[i]);
             if (!bUnlocked)
@@ -56,7 +56,7 @@ public partial class pageDefence : UIMgr
             bool bCanMake = true;
             for (int j = 0; j < listSpecialUnit[i].listRecipe.Count; j++)
             {
-                if (!CheckSpecialModiAble(listSpecialUnit[i].listRecipe[j], tempHaveSubRoom2))
+                if (!CheckSpecialModiAble(listSpecialUnit[i].listRecipe[j], tempHaveUnit2))
                 {
                     impossible.Add(listSpecialUnit[i]);
                     bCanMake = false;
@@ -78,7 +78,7 @@ public partial class pageDefence : UIMgr
         Debug.Log(list.Count + "/" + listSpecialUnit.Count);
         for (int i = 0; i < list.Count; i++)
         {
-            nextSpecialMonsterModiListItem.InitItem(list[i], listHaveSubRoom[i], false);
+            nextSpecialMonsterModiListItem.InitItem(list[i], listHaveUnit[i], false);
         }
     }
 
@@ -534,7 +534,7 @@ public partial class pageDefence : UIMgr
 
         if (strSound.Length > 0)
         {
-            if (bSound == true)
+            if (bSound)
             {
                 PlayMusic(strSound);
             }
@@ -635,7 +635,7 @@ public partial class pageDefence : UIMgr
         MawangData data = BData.GetMawang(GC.current.eMawang);
         for (int i = 0; i < listPower.Count; i++)
         {
-            listPower[i].gameObject.SetActive((i < data.listPower.Count));
+            listPower[i].gameObject.SetActive(i < data.listPower.Count);
             if (i < data.listPower.Count)
             {
                 if (GC.GetMWRebirthData(data.eID).nRebirthLv >= BData.GetPower(data.listPower[i]).nMinLevel)
@@ -652,7 +652,7 @@ public partial class pageDefence : UIMgr
 
     public void ReturnToDungeonCardSelector()
     {
-        if (bEventEnd == true)
+        if (bEventEnd)
         {
             GC.listCardSelector.Clear();
             GC.listCardSelector.Add("eDungeon,3");

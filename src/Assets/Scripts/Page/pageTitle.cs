@@ -442,14 +442,14 @@ public class pageTitle : UIMgr
 				if (!listMWPowerItem[i].gameObject.activeSelf) return listMWPowerItem[i];
 			}
 
-			GameObject goMWRebirthCharObj = GameObject.Instantiate(listMWPowerItem[0].gameObject);
+			GameObject goMWPowerObj = GameObject.Instantiate(listMWPowerItem[0].gameObject);
 
-			RectTransform rt = goMWRebirthCharObj.transform as RectTransform;
-			goMWRebirthCharObj.transform.SetParent(listMWPowerItem[0].transform.parent, false);
-			goMWRebirthCharObj.transform.localScale = new Vector2(1.0f, 1.0f);
-			goMWRebirthCharObj.transform.localPosition = listMWPowerItem[0].transform.localPosition;
+			RectTransform rt = goMWPowerObj.transform as RectTransform;
+			goMWPowerObj.transform.SetParent(listMWPowerItem[0].transform.parent, false);
+			goMWPowerObj.transform.localScale = new Vector2(1.0f, 1.0f);
+			goMWPowerObj.transform.localPosition = listMWPowerItem[0].transform.localPosition;
 
-			ScrollItemPower script = goMWRebirthCharObj.GetComponent<ScrollItemPower>();
+			ScrollItemPower script = goMWPowerObj.GetComponent<ScrollItemPower>();
 			listMWPowerItem.Add(script);
 			return script;
 		}
@@ -792,10 +792,10 @@ public class pageTitle : UIMgr
 		txtMWRebirthLv.text = "<color=white>" + BData.GetStrings("UI0123") + " " + (nLv + 1).ToString("N0") + "</color> (" + fExp.ToString("P0") + ")";
 			txtMWName.text = unitData.strName;
 
-		srMWRebirthScroll.verticalNormalizedPosition = 1.0f - nLv / ((float)10.0f);
+		srMWRebirthScroll.verticalNormalizedPosition = 1.0f - nLv / 10.0f;
 
 		// 마왕 이미지
-		if (isUnlock == true)
+		if (isUnlock)
 		{
 			imgMainMW.color = Color.white;
 			goMainMWLock.gameObject.SetActive(false);
@@ -1303,7 +1303,7 @@ public class pageTitle : UIMgr
 			if (dictSelectRoomData.ContainsKey(listPArea[i].uID))
 				continue;
 
-			if ((int)listPArea[i].eRoomID == 0 || listPArea[i].eRoomID == CALMENO.RoomKey.eDarkRoad)
+			if (listPArea[i].eRoomID == CALMENO.RoomKey.eNone || listPArea[i].eRoomID == CALMENO.RoomKey.eDarkRoad)
 				continue;
 
 			if (BData.GetRoom(listPArea[i].eRoomID).eRoomType == CALMENO.RoomType.eShrine)

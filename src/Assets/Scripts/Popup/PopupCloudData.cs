@@ -116,16 +116,16 @@ public class PopupCloudData : UIPage
 
 		int iRebirthLv = 0;
 		int iRebirthExp = 0;
-		if (data.dictIntValues.ContainsKey (CALMENO.ValueKey.eUserRebirthLv) == true) {
+		if (data.dictIntValues.ContainsKey (CALMENO.ValueKey.eUserRebirthLv)) {
 			iRebirthLv = (int)data.dictIntValues [CALMENO.ValueKey.eUserRebirthLv];
 		}
-		if (data.dictIntValues.ContainsKey (CALMENO.ValueKey.eUserRebirthExp) == true) {
+		if (data.dictIntValues.ContainsKey (CALMENO.ValueKey.eUserRebirthExp)) {
 			iRebirthExp = (int)data.dictIntValues [CALMENO.ValueKey.eUserRebirthExp];
 		}
-		float _f = (float)iRebirthExp / (float)GC.CalcNeedExpUserRebirth (iRebirthLv);
-		r += BData.GetStrings ("UI0123") + " : " + iRebirthLv + " (" + _f.ToString ("P0") + ")";
+		float fRate = (float)iRebirthExp / (float)GC.CalcNeedExpUserRebirth (iRebirthLv);
+		r += BData.GetStrings ("UI0123") + " : " + iRebirthLv + " (" + fRate.ToString ("P0") + ")";
 
-		if (data.bActive == true && data.dataMW != null && data.fMWHP > 0) {
+		if (data.bActive && data.dataMW != null && data.fMWHP > 0) {
 			r += "\n\n";
 			r += BData.GetUnit (data.dataMW.sID).strName + " ~ D+" + data.nDay;
 		}

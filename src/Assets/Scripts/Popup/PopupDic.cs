@@ -67,7 +67,7 @@ public class PopupDic : UIPage
 	{
 		base.Update();
 
-		if(Input.GetKeyDown(KeyCode.Escape) && UIMgr.focused == (UIPage)this)
+		if(Input.GetKeyDown(KeyCode.Escape) && UIMgr.focused == this)
 		{
 			OnClose();
 		}
@@ -258,7 +258,7 @@ public class PopupDic : UIPage
 		}
 
 		//새롭게 생서해서 등록.
-		GameObject newObject	= Instantiate(listDicItem[0].gameObject) as GameObject;
+		GameObject newObject	= Instantiate(listDicItem[0].gameObject);
 		RectTransform rt		= newObject.transform as RectTransform;
 		//부모를 등록하면서 UI 표시형식으로 변경
 		rt.SetParent(listDicItem[0].transform.parent, false);

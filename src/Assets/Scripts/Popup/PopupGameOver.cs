@@ -403,7 +403,7 @@ public class PopupGameOver : UIPage {
 		long nVal = uCalcMaseog - uDefMaseog;
 		float fTime = 0f;
 		while (true) {
-			fTime = Mathf.Clamp((fTime + Time.unscaledDeltaTime), 0, 1);
+			fTime = Mathf.Clamp(fTime + Time.unscaledDeltaTime, 0, 1);
 			float fRate = Easing.Quintic.Out(fTime);
 			txtMaseogCnt.text = (uDefMaseog + (nVal * fRate)).ToString("N0");
 			rtMaseogMask.sizeDelta = new Vector2(rtMaseogMask.sizeDelta.x, maseogSize * (1 - fTime));
@@ -555,7 +555,7 @@ public class PopupGameOver : UIPage {
 	public void InitMWLevelUpDesc() {
 		txtLvDesc.gameObject.SetActive(false);
 		txtLv.gameObject.SetActive(false);
-		fLvFac = 1f / (float)nMaxLv;
+		fLvFac = 1f / nMaxLv;
 		goMWInfo.SetActive(true);
 		// 뒤로 돌아와 다시 부르면 만든 줄은 두고 연출만 다시
 		if (listNew.Count > 0) {

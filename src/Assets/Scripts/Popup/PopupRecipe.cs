@@ -230,54 +230,54 @@ public class PopupRecipe : UIPage
             this.listRoomRecipeItem[i].gameObject.SetActive(false);
         }
 
-        var _dictHavePlayerMonster = GC.GetAreaByRoomKey();
-        List<RoomData> _listSpecialModiMonster = BData.listSpeialModiRoom;
+        var _dictHavePlayerRoom = GC.GetAreaByRoomKey();
+        List<RoomData> _listSpecialModiRoom = BData.listSpeialModiRoom;
 
-        List<Dictionary<RoomKey, List<long>>> _listDictHavePlayerMonsterByUnit = new List<Dictionary<RoomKey, List<long>>>();
+        List<Dictionary<RoomKey, List<long>>> _listDictHavePlayerRoomByUnit = new List<Dictionary<RoomKey, List<long>>>();
         List<RoomData> _listModifable = new List<RoomData>();
         List<RoomData> _listNotHaveMaterial = new List<RoomData>();
-        List<RoomData> _listNotUnlockMonster = new List<RoomData>();
+        List<RoomData> _listNotUnlockRoom = new List<RoomData>();
 
-        Dictionary<RoomKey, List<long>> _dictHavePlayerMonsterSID;
+        Dictionary<RoomKey, List<long>> _dictHavePlayerRoomKey;
 
         ///개조 재료 별 보유 몬스터 갯수 리스트 생성//
-        for (int i = 0; i < _listSpecialModiMonster.Count; ++i)
+        for (int i = 0; i < _listSpecialModiRoom.Count; ++i)
         {
-            _dictHavePlayerMonsterSID = new Dictionary<RoomKey, List<long>>();
-            Dictionary<RoomKey, List<long>> _dictHavePlayerMonsterSIDTrash = new Dictionary<RoomKey, List<long>>();
-            foreach (var _monster in _dictHavePlayerMonster)
+            _dictHavePlayerRoomKey = new Dictionary<RoomKey, List<long>>();
+            Dictionary<RoomKey, List<long>> _dictHavePlayerRoomKeyTrash = new Dictionary<RoomKey, List<long>>();
+            foreach (var _room in _dictHavePlayerRoom)
             {
                 List<long> _t = new List<long>();
                 List<long> _t1 = new List<long>();
 
-                _t.AddRange(_monster.Value);
-                _t1.AddRange(_monster.Value);
-                _dictHavePlayerMonsterSID.Add(_monster.Key, _t);
-                _dictHavePlayerMonsterSIDTrash.Add(_monster.Key, _t1);
+                _t.AddRange(_room.Value);
+                _t1.AddRange(_room.Value);
+                _dictHavePlayerRoomKey.Add(_room.Key, _t);
+                _dictHavePlayerRoomKeyTrash.Add(_room.Key, _t1);
             }
 
-            _listDictHavePlayerMonsterByUnit.Add(_dictHavePlayerMonsterSID);
+            _listDictHavePlayerRoomByUnit.Add(_dictHavePlayerRoomKey);
 
             ///가능, 불가능, Locked///
-            if (!BData.listUnlockModiRoom.Contains(_listSpecialModiMonster[i]))
+            if (!BData.listUnlockModiRoom.Contains(_listSpecialModiRoom[i]))
             {
-                _listNotUnlockMonster.Add(_listSpecialModiMonster[i]);
+                _listNotUnlockRoom.Add(_listSpecialModiRoom[i]);
             }
             else
             {
                 bool _bAble = true;
-                for (int j = 0; j < _listSpecialModiMonster[i].listRecipe.Count; ++j)
+                for (int j = 0; j < _listSpecialModiRoom[i].listRecipe.Count; ++j)
                 {
-                    if (!this.CheckSpecialModiAble(_listSpecialModiMonster[i].listRecipe[j], _dictHavePlayerMonsterSIDTrash))
+                    if (!this.CheckSpecialModiAble(_listSpecialModiRoom[i].listRecipe[j], _dictHavePlayerRoomKeyTrash))
                     {
-                        _listNotHaveMaterial.Add(_listSpecialModiMonster[i]);
+                        _listNotHaveMaterial.Add(_listSpecialModiRoom[i]);
                         _bAble = false;
                         break;
                     }
                 }
                 if (_bAble)
                 {
-                    _listModifable.Add(_listSpecialModiMonster[i]);
+                    _listModifable.Add(_listSpecialModiRoom[i]);
                 }
             }
         }
@@ -285,13 +285,13 @@ public class PopupRecipe : UIPage
         List<RoomData> _listModifableFinal = new List<RoomData>();
         _listModifableFinal.AddRange(_listModifable);
         _listModifableFinal.AddRange(_listNotHaveMaterial);
-        _listModifableFinal.AddRange(_listNotUnlockMonster);
+        _listModifableFinal.AddRange(_listNotUnlockRoom);
 
-        Debug.Log(_listModifableFinal.Count + "/" + _listSpecialModiMonster.Count);
+        Debug.Log(_listModifableFinal.Count + "/" + _listSpecialModiRoom.Count);
         for (int i = 0; i < _listModifableFinal.Count; ++i)
         {
             ScrollItemRoomSpecialModi _t = this.nextSpecialModiListItem;
-            _t.InitItem(_listModifableFinal[i], _listDictHavePlayerMonsterByUnit[i], this.rt, this.rt, false);
+            _t.InitItem(_listModifableFinal[i], _listDictHavePlayerRoomByUnit[i], this.rt, this.rt, false);
             _t.btn.enabled = false;
         }
 

@@ -15,7 +15,7 @@ public class PopupSuccessionMsg : UIPage {
     public List<ScrollItemPlayerMonster> listSuccMonster;
     public List<ScrollItemPlayerRoom> listSuccRoom;
 
-    private ScrollItemPlayerMonster nextSucctMon
+    private ScrollItemPlayerMonster nextSuccMon
     {
         get
         {
@@ -94,7 +94,7 @@ public class PopupSuccessionMsg : UIPage {
 
         for (int i = 0; i < GC.current.listSuccMonster.Count; ++i)
         {
-            this.nextSucctMon.InitItem(GC.current.listSuccMonster[i], 0);
+            this.nextSuccMon.InitItem(GC.current.listSuccMonster[i], 0);
         }
 
         for (int i = 0; i < GC.current.listSuccRoom.Count; ++i)

@@ -30,7 +30,7 @@ public class Tooltip : MonoBehaviour
         }
         else
         {
-            bLeft = trParent.anchoredPosition.x > rtPopup.sizeDelta.x * 0.5f; ;
+            bLeft = trParent.anchoredPosition.x > rtPopup.sizeDelta.x * 0.5f;
         }
 		rtTooltip.SetParent(trParent);
 		rtTooltip.localScale = new Vector2(1, 1);

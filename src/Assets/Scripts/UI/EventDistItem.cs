@@ -98,8 +98,8 @@ public class EventDistItem : MonoBehaviour {
 			} break;
 		case CC.EventCmd.eGainSpecificMonster:	
 			{
-				short eKey = short.Parse(strVal);
-				strVal = strColTemp4 + BData.GetUnit(eKey).strName;
+				short sID = short.Parse(strVal);
+				strVal = strColTemp4 + BData.GetUnit(sID).strName;
 			} break;
 		case CC.EventCmd.eGainEquip:	strVal = strColTemp4 + int.Parse(strVal);	break;
 		case CC.EventCmd.eGainRareEquip:	strVal = strColTemp4 + int.Parse(strVal);	break;

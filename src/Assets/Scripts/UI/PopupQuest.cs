@@ -40,16 +40,16 @@ public class PopupQuest : UIPage
 
         textTitle.text = BData.GetStrings("UI0047");
         textTitle.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, textTitle.preferredWidth);
-        rtTitle.anchoredPosition = (new Vector2(textTitle.rectTransform.sizeDelta.x * 0.4f * -1f, rtTitle.anchoredPosition.y));
+        rtTitle.anchoredPosition = new Vector2(textTitle.rectTransform.sizeDelta.x * 0.4f * -1f, rtTitle.anchoredPosition.y);
         
-        List<QuestData> listQuestKey = new List<QuestData>(BData.dictQuest.Values);
-        for (int i = 0; i < listQuestKey.Count; i++)
+        List<QuestData> listQuestData = new List<QuestData>(BData.dictQuest.Values);
+        for (int i = 0; i < listQuestData.Count; i++)
         {
-            int nComplete = GC.GetPlayerQuestCompleteStep(listQuestKey[i].eType);
-            if (nComplete >= listQuestKey[i].listMax.Count) continue;
+            int nComplete = GC.GetPlayerQuestCompleteStep(listQuestData[i].eType);
+            if (nComplete >= listQuestData[i].listMax.Count) continue;
 
-            if (GC.CheckQuest(listQuestKey[i]) >= 1f)
-                GC.CompleteQuest(listQuestKey[i]);
+            if (GC.CheckQuest(listQuestData[i]) >= 1f)
+                GC.CompleteQuest(listQuestData[i]);
         }
 
         RefreshQuestList();
@@ -64,10 +64,10 @@ public class PopupQuest : UIPage
             listQuest[i].gameObject.SetActive(false);
         }
 
-        List<QuestData> listQuestKey = new List<QuestData>(BData.dictQuest.Values);
-        for (int i = 0; i < listQuestKey.Count; i++)
+        List<QuestData> listQuestData = new List<QuestData>(BData.dictQuest.Values);
+        for (int i = 0; i < listQuestData.Count; i++)
         {
-            nextQuestItem.InitItem(listQuestKey[i]);
+            nextQuestItem.InitItem(listQuestData[i]);
         }
     }
 

@@ -38,7 +38,7 @@ public class ScrollItemBattleResultItem : MonoBehaviour
         this.nDefExp = data.nExp;
 
 		GC.AddExpPlayerMonster ( data, nExp );
-		while ( GC.CalcNeedExpMonster ( (int)data.nLevel, (int)data.byGrade ) <= (int)data.nExp ) {
+		while ( GC.CalcNeedExpMonster ( (int)data.nLevel, data.byGrade ) <= (int)data.nExp ) {
 			GC.LevelUpPlayerMonster ( data, true );
         }
 
@@ -55,8 +55,8 @@ public class ScrollItemBattleResultItem : MonoBehaviour
 
         this.nCalcLevel = data.nLevel;
         this.nCalcExp = data.nExp;
-        this.fDefPer = (float)(this.nCalcLevel - this.nDefLevel) > 0.0f ? 0.0f : (float)this.nDefExp / (float)GC.CalcNeedExpMonster (this.nDefLevel, (int)data.byGrade);
-        this.fCalcPer = (float)this.nCalcExp / (float)GC.CalcNeedExpMonster (this.nCalcLevel, (int)data.byGrade);
+        this.fDefPer = (this.nCalcLevel - this.nDefLevel) > 0 ? 0.0f : (float)this.nDefExp / (float)GC.CalcNeedExpMonster (this.nDefLevel, data.byGrade);
+        this.fCalcPer = (float)this.nCalcExp / (float)GC.CalcNeedExpMonster (this.nCalcLevel, data.byGrade);
 
         this.textCalcLv.text = (this.nCalcLevel + 1).ToString ("N0");
         this.rtCalcExp.anchorMax = new Vector2 (this.fCalcPer, 1);
@@ -96,7 +96,7 @@ public class ScrollItemBattleResultItem : MonoBehaviour
         
         this.nCalcExp = data.nExp;
         this.nCalcLevel = data.nLevel;
-        this.fDefPer = (this.nCalcLevel - this.nDefLevel) > 0 ? 0.0f : (this.nDefExp) / (float)GC.CalcNeedExpRoom(data.eRoomID, this.nDefLevel);
+        this.fDefPer = (this.nCalcLevel - this.nDefLevel) > 0 ? 0.0f : this.nDefExp / (float)GC.CalcNeedExpRoom(data.eRoomID, this.nDefLevel);
         this.fCalcPer = (float)this.nCalcExp / (float)GC.CalcNeedExpRoom(data.eRoomID, this.nCalcLevel);
         
         this.textCalcLv.text = (nCalcLevel + 1).ToString("N0");

@@ -790,7 +790,7 @@ public class ScrollItemCard : MonoBehaviour
                         UIMgr.SetMsg(BData.GetStrings("UI0147"), true, false);
                         return;
                     }
-                    float nScrollPos = pageDefence.obj.ScrollRectMonsterComposeLists.horizontalNormalizedPosition;
+                    float fScrollPos = pageDefence.obj.ScrollRectMonsterComposeLists.horizontalNormalizedPosition;
                     if (GC.tooltip != null)
                     {
                         GC.tooltip.gameObject.SetActive(false);
@@ -820,7 +820,7 @@ public class ScrollItemCard : MonoBehaviour
                         pageDefence.obj.SortMonsterComposeList(true);
                     }
                     pageDefence.obj.SetTopDesc(true, BData.GetStrings("UI0148").Replace("[V1]", pageDefence.obj.listComposeMon.Count.ToString()).Replace("[V2]", 2 + string.Empty));
-                    pageDefence.obj.ScrollRectMonsterComposeLists.horizontalNormalizedPosition = nScrollPos;
+                    pageDefence.obj.ScrollRectMonsterComposeLists.horizontalNormalizedPosition = fScrollPos;
 
                     if (!pageDefence.obj.goMonsterComposeSelect.activeSelf && pageDefence.obj.listComposeMon.Count == 2)
                     {

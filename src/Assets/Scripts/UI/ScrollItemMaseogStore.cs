@@ -120,7 +120,7 @@ public class ScrollItemMaseogStore : MonoBehaviour
             if (PopupRebirthStore.single.listItem[i].isClick && this != PopupRebirthStore.single.listItem[i])
                 PopupRebirthStore.single.listItem[i].isClick = false;
         }
-        isClick = isClick ? false : true;
+        isClick = !isClick;
     }
 
     public IEnumerator ClickAni(bool bClick)

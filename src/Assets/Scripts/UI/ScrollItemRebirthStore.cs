@@ -60,7 +60,7 @@ public class ScrollItemRebirthStore : MonoBehaviour
 
     public void OnClick()
     {
-        itemCard.isClick = itemCard.isClick ? false : true;
+        itemCard.isClick = !itemCard.isClick;
         if (itemCard.isClick)
         {
             PopupRebirthStore.single.SelectUnlockCard(data.eKey);

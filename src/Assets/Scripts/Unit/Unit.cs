@@ -253,7 +253,7 @@ public class Unit : MonoBehaviour
                 break;
         }
 
-        if (bHPChanged == true)
+        if (bHPChanged)
         {
             bHPChanged = false;
             fCurrentHpRate = Mathf.Clamp(fUnitHP / fUnitMaxHP, 0, 1f);
@@ -307,7 +307,7 @@ public class Unit : MonoBehaviour
         bTrapIn = false;
         bReturned = false;
 
-        if (bBoss == true)
+        if (bBoss)
             UIMgr.PlaySoundOneShot("heroBoss");
 
         bool bGiant = isBoss || (isHero && pageDefence.obj.CheckGoddess(CALMENO.GoddessType.eGoddessGiant));
@@ -362,7 +362,7 @@ public class Unit : MonoBehaviour
         listMovePoint = new List<Vector3>();
 
         //영웅만 특별하게 취급
-        if (this.isHero == true)
+        if (this.isHero)
         {
             eMoving = MovingState.eNone;
             transform.position = vMyObjDefalutPos = vStartWayPos;
@@ -1131,12 +1131,12 @@ public class Unit : MonoBehaviour
     }
     public void OnUnitEndAction()
     {
-        List<CALMENO.BuffKey> listDict = new List<CALMENO.BuffKey>(this.dictUnitBuff.Keys);
+        List<CALMENO.BuffKey> listKeys = new List<CALMENO.BuffKey>(this.dictUnitBuff.Keys);
 
-        for (int i = 0; i < listDict.Count; i++)
+        for (int i = 0; i < listKeys.Count; i++)
         {
-            if (BData.IsTurnbaseBuff(listDict[i]))
-                this.ReduceBuff(listDict[i], 1);
+            if (BData.IsTurnbaseBuff(listKeys[i]))
+                this.ReduceBuff(listKeys[i], 1);
         }
 
         List<CALMENO.SkillKey> listCooldown = new List<CALMENO.SkillKey>(dictSkillCooldown.Keys);
@@ -1201,7 +1201,7 @@ public class Unit : MonoBehaviour
 
             case State.eBattle:
                 animator.SetBool("bool_moving", false);
-                srChildSprite.flipX = isHero ? false : true;
+                srChildSprite.flipX = !isHero;
                 fBattleTime = 0f;
                 fBattleTimer = GC.GetRandom(10f, 15f);
 
@@ -1411,7 +1411,7 @@ public class Unit : MonoBehaviour
         }
 
         if (this.isHero && BData.IsDebuff(eID))
-            nValue += ((int)GC.GetDifficultValue(7));
+            nValue += (int)GC.GetDifficultValue(7);
 
         dictUnitBuff[eID] -= nValue;
 
@@ -1783,7 +1783,7 @@ public class Unit : MonoBehaviour
         }
         else if (GC.eDungeonUIType.Equals(CALMENO.UIActionType.eMonsterSet))
         {
-            if (isMW == true)
+            if (isMW)
                 return;
 
             CALMENO.PlayerMonsterData mData = GC.GetPlayerMonster(uMonsterID);

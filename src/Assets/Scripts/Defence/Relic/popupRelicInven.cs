@@ -18,30 +18,30 @@ public class popupRelicInven : UIPage
     {
         get
         {
-            TopRelicElt _cMonster = null;
+            TopRelicElt _cRelic = null;
             for (int i = 0; i < listRelicItem.Count; ++i)
             {
                 if (!listRelicItem[i].gameObject.activeInHierarchy)
                 {
-                    _cMonster = listRelicItem[i];
+                    _cRelic = listRelicItem[i];
                     break;
                 }
             }
 
-            if (_cMonster == null)
+            if (_cRelic == null)
             {
                 GameObject _go = GameObject.Instantiate(listRelicItem[0].gameObject);
                 RectTransform _rt = _go.transform as RectTransform;
                 _rt.SetParent(listRelicItem[0].transform.parent, false);
                 _rt.localPosition = Vector3.zero;
                 _rt.localScale = Vector3.one;
-                _cMonster = _go.GetComponent<TopRelicElt>();
+                _cRelic = _go.GetComponent<TopRelicElt>();
 
-                listRelicItem.Add(_cMonster);
+                listRelicItem.Add(_cRelic);
             }
 
-            _cMonster.gameObject.SetActive(true);
-            return _cMonster;
+            _cRelic.gameObject.SetActive(true);
+            return _cRelic;
         }
     }
 

@@ -54,10 +54,10 @@ public class ScrollItemRoomSpecialModiItem : MonoBehaviour
             imgLock.gameObject.SetActive(false);
             imgHave.gameObject.SetActive(!bChk);
         }
-        int bGrade = BData.GetRoom(eRoomKey).byGrade;
+        int nGrade = BData.GetRoom(eRoomKey).byGrade;
         for(int i = 0; i < listGradeStar.Count; i++)
         {
-            if (i <= bGrade)
+            if (i <= nGrade)
                 listGradeStar[i].gameObject.SetActive(true);
             else
                 listGradeStar[i].gameObject.SetActive(false);
