@@ -84,7 +84,7 @@ public class DealerTests
 		Assert.Equal(85, GC.nGold);
 		Assert.Single(dataMon.listSkill);
 		Assert.NotEqual(SkillKey.eShank, dataMon.listSkill[0]);
-		Assert.Contains(dataMon.listSkill[0], BData.listLearableSkill);
+		Assert.Contains(dataMon.listSkill[0], BData.listLearnableSkill);
 		Assert.Contains("listSkillCngItem0/textName: " + BData.GetSkill(dataMon.listSkill[0]).strName, strOut);
 		Assert.Contains("textGoldText: 85", strOut);
 

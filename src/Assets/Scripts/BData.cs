@@ -11,7 +11,7 @@ public class BData : MonoBehaviour {
 	public static Dictionary<string, List<string>> dictString = new Dictionary<string, List<string>>();
 	public static Dictionary<RoomKey, RoomData> dictRoomKind = new Dictionary<CALMENO.RoomKey, CALMENO.RoomData>();
 	public static Dictionary<QuestType, QuestData> dictQuest = new Dictionary<CALMENO.QuestType, CALMENO.QuestData>();
-	public static Dictionary<GoddessType, GoddessData> dictGoddress = new Dictionary<CALMENO.GoddessType, CALMENO.GoddessData>();
+	public static Dictionary<GoddessType, GoddessData> dictGoddess = new Dictionary<CALMENO.GoddessType, CALMENO.GoddessData>();
 	public static Dictionary<ValueKey, RebirthStoreData> dictRebirthStore = new Dictionary<CALMENO.ValueKey, CALMENO.RebirthStoreData>();
 	public static Dictionary<TaskKey, ActionData> dictAction = new Dictionary<CALMENO.TaskKey, CALMENO.ActionData>();
 	public static Dictionary<RelicKey, RelicData> dictRelic = new Dictionary<CALMENO.RelicKey, CALMENO.RelicData>();
@@ -31,7 +31,7 @@ public class BData : MonoBehaviour {
 	public static List<BuffKey> listTurnBuff = new List<CALMENO.BuffKey>();
 	public static List<UnitData> listHero = new List<CALMENO.UnitData>();
 	public static List<EventKey> listEventStart = new List<CALMENO.EventKey>();
-	public static List<SkillKey> listLearableSkill = new List<CALMENO.SkillKey>();
+	public static List<SkillKey> listLearnableSkill = new List<CALMENO.SkillKey>();
 	public static List<RoomData> listUnlockRoom = new List<CALMENO.RoomData>();
 	public static List<RoomData> listUnlockModiRoom = new List<CALMENO.RoomData>();
 	public static List<RoomData> listUnlockShrine = new List<CALMENO.RoomData>();
@@ -198,7 +198,7 @@ public class BData : MonoBehaviour {
 			
 			dictSkill.Add(data.eID, data);
 			if(data.bLearnable) {
-				listLearableSkill.Add(data.eID);
+				listLearnableSkill.Add(data.eID);
 			}
 		}
 		
@@ -298,7 +298,7 @@ public class BData : MonoBehaviour {
 			data.eType = (GoddessType) System.Enum.Parse(typeof(GoddessType), tempData.Type);
 			data.fValue01 = tempData.Value01;
 			data.fValue02 = tempData.Value02;
-			dictGoddress.Add(data.eType, data);
+			dictGoddess.Add(data.eType, data);
 		}
 
 		for(int i = 0; i < _rebirthstore.sheets[0].list.Count; i ++) {
@@ -333,7 +333,7 @@ public class BData : MonoBehaviour {
 			data.fValue02 = tempData.Value02;
 			data.eMawang = (MawangKey) System.Enum.Parse(typeof(MawangKey), tempData.Special);
 			data.byGrade = (byte) tempData.Grade;
-			data.bRepaet = tempData.Repeat;
+			data.bRepeat = tempData.Repeat;
 			data.bLock = tempData.Lock;
 			data.bShowDic = tempData.ShowDic;
 			dictRelic.Add(data.eKey, data);
@@ -612,7 +612,7 @@ public class BData : MonoBehaviour {
 	}
 	
 	public static GoddessData GetGoddess(GoddessType eType) {
-		return dictGoddress[eType];
+		return dictGoddess[eType];
 	}
 
 	public static RebirthStoreData GetRebirthStore(ValueKey eKey) {
@@ -746,7 +746,7 @@ public class BData : MonoBehaviour {
 		return dictPower[eID];
 	}
 	
-	public static StartOptionData eRandomStartOption {
+	public static StartOptionData dataRandomStartOption {
 		get {
 			List<StartOptionData> tempList = new List<StartOptionData>(dictStartOption.Values);
 			StartOptionData tempData = tempList[GC.GetRandom(0, tempList.Count)];
@@ -964,7 +964,7 @@ public class BData : MonoBehaviour {
 	/// <summary>
 	/// 룸 조합리스트 불러오기(보유여부 상관없음)
 	/// </summary>
-	public static List<RoomData> listSpeialModiRoom {
+	public static List<RoomData> listSpecialModiRoom {
 		get {
 			List<RoomData> tempList = new List<CALMENO.RoomData>();
 			List<RoomData> tempRooms = new List<CALMENO.RoomData>(dictRoomKind.Values);

@@ -1179,7 +1179,7 @@ public class GC: MonoBehaviour {
         if (eKey >= LevelUpKey.eLVSKILL1 && eKey <= LevelUpKey.eLVSKILL4)
         {
             List<SkillKey> listLearnableSkill = new List<SkillKey>();
-            listLearnableSkill.AddRange(BData.listLearableSkill);
+            listLearnableSkill.AddRange(BData.listLearnableSkill);
             byte bGrade = 0;
 
             for (int i = 0; i < data.listSkill.Count; i++)
@@ -3423,7 +3423,7 @@ public class GC: MonoBehaviour {
         }
 
         tooltip.gameObject.SetActive(true);
-        tooltip.InitSimpleTootip(strTitle, strDesc, trParent, rtTopParent, bRev, rtPopup);
+        tooltip.InitSimpleTooltip(strTitle, strDesc, trParent, rtTopParent, bRev, rtPopup);
     }
 
     #endregion
@@ -3517,7 +3517,7 @@ public class GC: MonoBehaviour {
         return null;
     }
 
-    public static void SetPLayerRebirthStoreDataCnt(ValueKey eKey, int nCnt)
+    public static void SetPlayerRebirthStoreDataCnt(ValueKey eKey, int nCnt)
     {
         if (current.dictRebirthStore.ContainsKey(ValueKey.eRebirthPack1))
         {

@@ -14,7 +14,7 @@ namespace CALMENO
 
         public bool bLock;
         public bool bShowDic;
-        public bool bRepaet;
+        public bool bRepeat;
 
         public string strName { get { return BData.GetStrings("RELIC_" + eKey.ToString()); } }
         public string strDesc { get { return BData.GetStrings("RLCDSC_" + eKey.ToString()); } }

@@ -56,7 +56,7 @@ namespace CALMENO
         public float fAreaPositionY { get { return 90.4f * nGridY; } }
 
         public bool isUsable { get { return nDisuseTimes <= 0; } }
-        public bool isUpgradable { get { return bRoomUpgrade; } }
+        public bool isUpgraded { get { return bRoomUpgrade; } }
 
         public float fValue1 { get { return GC.GetRoomValue1(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
         public float fValue2 { get { return GC.GetRoomValue2(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }

@@ -331,7 +331,7 @@ public partial class pageDefence : UIMgr {
     }
   }
 
-  public void SelectChnageSkill(ScrollItemSkill item, bool bRemove = false) {
+  public void SelectChangeSkill(ScrollItemSkill item, bool bRemove = false) {
     if (bRemove) {
       listSeleCngItem.Remove(item);
     } else {
@@ -351,7 +351,7 @@ public partial class pageDefence : UIMgr {
       listIndex.Add(dataSkillCngMon.listSkill.IndexOf(listSeleCngItem[i].eKey));
     }
     List<SkillKey> listLearnable = new List<SkillKey>();
-    listLearnable.AddRange(BData.listLearableSkill);
+    listLearnable.AddRange(BData.listLearnableSkill);
     for (int j = 0; j < listSeleCngItem.Count; j++) {
       dataSkillCngMon.listSkill.Remove(listSeleCngItem[j].eKey);
       SkillKey eKey = listLearnable[GC.GetRandom(0, listLearnable.Count)];
@@ -607,7 +607,7 @@ public partial class pageDefence : UIMgr {
     }
   }
 
-  public void InitStartOptionEvnet(List<StartOptionData> _data) {
+  public void InitStartOptionEvent(List<StartOptionData> _data) {
     for (int i = 0; i < listEventItem.Count; i++) {
       listEventItem[i].gameObject.SetActive(false);
     }

@@ -28,14 +28,14 @@ public partial class pageDefence : UIMgr
 
             for (int i = 0; i < 3; i++)
             {
-                StartOptionData cTemp = BData.eRandomStartOption;
+                StartOptionData cTemp = BData.dataRandomStartOption;
 
                 while (listStartOptionData.Contains(cTemp))
-                    cTemp = BData.eRandomStartOption;
+                    cTemp = BData.dataRandomStartOption;
                 listStartOptionData.Add(cTemp);
             }
 
-            InitStartOptionEvnet(listStartOptionData);
+            InitStartOptionEvent(listStartOptionData);
 
             GC.current.bBossKill = false;
             return;

@@ -254,7 +254,7 @@ public partial class pageDefence : UIMgr
                         List<long> listUsable = new List<long>();
                         for (int j = 0; j < listAreaData.Count; j++)
                         {
-                            if (listAreaData[j].eRoomID != RoomKey.eNone && listAreaData[j].eRoomID != RoomKey.eDarkRoad && listAreaData[j].isUpgradable == false)
+                            if (listAreaData[j].eRoomID != RoomKey.eNone && listAreaData[j].eRoomID != RoomKey.eDarkRoad && listAreaData[j].isUpgraded == false)
                             {
                                 listUsable.Add(listAreaData[j].uID);
                             }

@@ -91,7 +91,7 @@ public partial class pageDefence : UIMgr
 
         var dic = GC.GetAreaByRoomKey();
 
-        var listSpecialRoom = BData.listSpeialModiRoom;
+        var listSpecialRoom = BData.listSpecialModiRoom;
         
         List<Dictionary<RoomKey, List<long>>> listHaveSubRoom = new List<Dictionary<RoomKey, List<long>>>();
 
@@ -704,7 +704,7 @@ public partial class pageDefence : UIMgr
             {
                 List<StartOptionData> list = new List<StartOptionData>();
                 list.Add(BData.GetStartOption(eKey));
-                InitStartOptionEvnet(list);
+                InitStartOptionEvent(list);
                 if (listBatchParticleArea.Count > 0)
                 {
                     StartCoroutine(ViewBatchRoomMonster(true));

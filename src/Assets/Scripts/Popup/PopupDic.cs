@@ -288,7 +288,7 @@ public class PopupDic : UIPage
 	public void ShowUnitDetail(CC.UnitData data)
 	{
 		bgDetail.SetActive(true);
-		cardItem.InitUintCardForDic (data);
+		cardItem.InitUnitCardForDic (data);
 
 		string strTool = string.Empty;
 		for (int i = 0; i < data.listStartSkill.Count; i++) {

@@ -231,7 +231,7 @@ public class PopupRecipe : UIPage
         }
 
         var _dictHavePlayerRoom = GC.GetAreaByRoomKey();
-        List<RoomData> _listSpecialModiRoom = BData.listSpeialModiRoom;
+        List<RoomData> _listSpecialModiRoom = BData.listSpecialModiRoom;
 
         List<Dictionary<RoomKey, List<long>>> _listDictHavePlayerRoomByUnit = new List<Dictionary<RoomKey, List<long>>>();
         List<RoomData> _listModifable = new List<RoomData>();

@@ -15,7 +15,7 @@ public class Tooltip : MonoBehaviour
     List<int> listMWRebirthChar = new List<int>();
     List<long> listPlayerEquipment = new List<long>();//테이블에 등록되지 않는 장비의 경우만
     List<RelicKey> listViewRelic = new List<RelicKey>();
-    public void InitSimpleTootip(string strTitle, string strDesc, RectTransform trParent, RectTransform rtTopTrans, bool bRev = false, RectTransform rtPopup = null)
+    public void InitSimpleTooltip(string strTitle, string strDesc, RectTransform trParent, RectTransform rtTopTrans, bool bRev = false, RectTransform rtPopup = null)
     {
         listViewBuff.Clear();
         listViewPower.Clear();

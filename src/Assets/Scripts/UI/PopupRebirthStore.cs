@@ -152,7 +152,7 @@ public class PopupRebirthStore : UIPage
         {
             RebirthStoreData data = BData.GetRebirthStore(listRefresh[i]);
             if (GC.GetRebirthStoreTotalBuyCnt(data.eKey) > data.nMax)
-                GC.SetPLayerRebirthStoreDataCnt(data.eKey, data.nMax);
+                GC.SetPlayerRebirthStoreDataCnt(data.eKey, data.nMax);
         }
         SelectCategoryMaseog(listCategoryImg[0]);
         ResetDetailCategory();

@@ -1471,7 +1471,7 @@ public class ScrollItemCard : MonoBehaviour
         gameObject.SetActive(true);
     }
 
-    public void InitUintCardForDic(CALMENO.UnitData data)
+    public void InitUnitCardForDic(CALMENO.UnitData data)
     {
         ResetCard(1);
         imgMon.gameObject.SetActive(true);

@@ -34,7 +34,7 @@ public class ScrollItemSkill : MonoBehaviour {
 
     bSelect = !bSelect;
     imgSelect.gameObject.SetActive(bSelect);
-    pageDefence.obj.SelectChnageSkill(this, !bSelect);
+    pageDefence.obj.SelectChangeSkill(this, !bSelect);
   }
 
   // 새로 배운 스킬 이름 (Changing에서 보여줌)

@@ -38,7 +38,7 @@ public class TopRelicElt : MonoBehaviour
     {
         eID = _eID;
         imgHighlight.sprite = imgRelic.sprite = BData.GetRelic(eID).sprite;
-        if(BData.GetRelic(eID).bRepaet)
+        if(BData.GetRelic(eID).bRepeat)
         {
             goCount.SetActive(true);
             textCount.text = GC.GetRelicCount(eID).ToString();
