@@ -1,9 +1,6 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using CALMENO;
-using System;
-using UnityEngine.SceneManagement;
 
 public class ScrollItemMawang : MonoBehaviour
 {

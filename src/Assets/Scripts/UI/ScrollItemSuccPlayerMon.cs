@@ -1,9 +1,5 @@
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using CALMENO;
-using System;
-using UnityEngine.SceneManagement;
 
 public class ScrollItemSuccPlayerMon : MonoBehaviour
 {
